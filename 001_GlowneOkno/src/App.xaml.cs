@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace GlowneOkno
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Windows;
+
+namespace KonfiguratorKalendarza
+{
+    /// <summary>
+    /// Logika interakcji dla klasy App.xaml
+    /// </summary>
+    public partial class App : Application
+    {
+    }
+}

@@ -237,6 +237,9 @@ namespace KonfiguratorBSBLR
                     if (znalezionoJednoUrzadzenie)
                     {
                         descriptionLabel.Text = "Nie udało się zidentyfikować listwy bezpieczeństwa, którą jesteś zainteresowany pośród znalezionych listw. Sprawdź czy jest ona podłączona do zasilania i spróbuj ponownie wyszukać urządzenia, a następnie powtórz proces identyfikacji.";
+                        // The last candidate was not heard, so none is left for ExitButton_Click
+                        // to return.
+                        wszystkie.Clear();
                         HideButtons();
                         Exit2Button.Content = "Wyjdź";
                     }

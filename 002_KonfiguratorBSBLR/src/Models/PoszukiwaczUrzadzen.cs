@@ -237,6 +237,7 @@ namespace KonfiguratorBSBLR.Models
 
         void WyswietlKomunikatBleduPolaczeniaProgramatora()
         {
+            System.Windows.MessageBox.Show("Puszka (konfigurator) nie odpowiada. Sprawdź czy konfigurator jest podłączony do komputera i spróbuj ponownie.", "Błąd konfiguratora");
         }
 
         /// <summary>

@@ -180,6 +180,8 @@ namespace KonfiguratorBSBLR.Models
                 // removes the space padding added by ZapiszNazwe. Note that the constructor
                 // decodes names as UTF-8 instead.
                 nazwa = System.Text.Encoding.Default.GetString(DataOut).TrimEnd();
+                // NazwaNowa starts from the name read, so ZapiszNazwe does not write an empty name.
+                NazwaNowa = nazwa;
                 return rezultat;
             }
             else

@@ -201,6 +201,7 @@ namespace KonfiguracjaKalendarza
                     if (znalezionoJednoUrzadzenie)
                     {
                         descriptionLabel.Text = "Nie udało się zidentyfikować kontrolera Kalendarz, którym jesteś zainteresowany pośród znalezionych kontrolerów. Sprawdź czy jest ona podłączona do zasilania i spróbuj ponownie wyszukać urządzenia, a następnie powtórz proces identyfikacji.";
+                        wszystkie.Clear();
                         HideButtons();
                         Exit2Button.Content = "Wyjdź";
                     }

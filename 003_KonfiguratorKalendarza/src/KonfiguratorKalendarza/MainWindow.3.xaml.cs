@@ -17,10 +17,6 @@ namespace KonfiguratorKalendarza
     /// </summary>
     public partial class MainWindow : Window
     {
-        PlanDniaViewModel planDnia;
-        PlanDniaAstroViewModel planDniaAstro;
-        DataGridCellInfo UrzadzeniaGridCellInfo;
-
         private void SkopiujZdarzeniaButton_Click(object sender, RoutedEventArgs e)
         {
             // For the first day (index 0) the source wraps to index 7, so that day copies from the
@@ -86,6 +82,9 @@ namespace KonfiguratorKalendarza
 
         private void ShowPlanDniaAstroConfiguration()
         {
+            // Mutes GodzAstroSelectionChange and MinAstroSelectionChange, which would copy the
+            // combos not yet loaded back into brama.
+            isChangeEnable = false;
             for (int i = 0; i < 6; i++)
             {
                 planDniaAstro.ZdarzeniePlanuDnia[i].trybCombo.SelectedIndex = brama.PlanAstro.dzien[planDniaAstro.Dzien].zdarzenie[i].TrybSeleced;
@@ -97,6 +96,7 @@ namespace KonfiguratorKalendarza
                     planDniaAstro.ZdarzeniePlanuDnia[i].trybGodzinaCombo[j].SelectedIndex = brama.PlanAstro.dzien[planDniaAstro.Dzien].zdarzenie[i].Tryb[j].Godzina;
                 }
             }
+            isChangeEnable = true;
         }
 
 
@@ -265,11 +265,13 @@ namespace KonfiguratorKalendarza
         {
             // All seven pairs are written back, not just the pair for the active mode, because the
             // handler does not know which combo changed.
+            if (!isChangeEnable) return;
             for (int i = 0; i < 7; i++) brama.PlanAstro.dzien[planDniaAstro.Dzien].zdarzenie[ZdarzeniePlanuDniaAstroViewModel.SenderId].Tryb[i].Godzina = planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[i].SelectedIndex;
         }
 
         private void MinAstroSelectionChange()
         {
+            if (!isChangeEnable) return;
             for (int i = 0; i < 7; i++) brama.PlanAstro.dzien[planDniaAstro.Dzien].zdarzenie[ZdarzeniePlanuDniaAstroViewModel.SenderId].Tryb[i].Minuta = planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[i].SelectedIndex;
         }
 
@@ -302,6 +304,7 @@ namespace KonfiguratorKalendarza
         private void ShowInTrybComboContentPresenter(ContentPresenter cp, object sender)
         {
             ComboBox combobox = (ComboBox)sender;
+            ZdarzeniePlanuDniaAstroViewModel zdarzenie = System.Array.Find(planDniaAstro.ZdarzeniePlanuDnia, z => z.trybCombo == combobox);
 
             StackPanel myResourceDictionary = new StackPanel();
 
@@ -323,34 +326,32 @@ namespace KonfiguratorKalendarza
             switch (combobox.SelectedIndex)
             {
                 case 0:
-                    // The rows shown are always those of the event named by
-                    // ZdarzeniePlanuDniaAstroViewModel.SenderId, not necessarily the combo passed
-                    // in. The loops that refresh every event set each combo directly.
-                    tb.Text = "O godzinie   " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]);
+                    // The times shown are those of the event whose trybCombo was passed in.
+                    tb.Text = "O godzinie   " + GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]);
                     break;
 
                 case 1:
-                    tb.Text = GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]) + "   przed wschodem słońca";
+                    tb.Text = GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]) + "   przed wschodem słońca";
                     break;
 
                 case 2:
-                    tb.Text = GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]) + "   po wschodzie słońca";
+                    tb.Text = GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]) + "   po wschodzie słońca";
                     break;
 
                 case 3:
-                    tb.Text = "O wschodzie słońca, ale nie przed   " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]);
+                    tb.Text = "O wschodzie słońca, ale nie przed   " + GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]);
                     break;
 
                 case 4:
-                    tb.Text = GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]) + "   przed zachodem słońca";
+                    tb.Text = GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]) + "   przed zachodem słońca";
                     break;
 
                 case 5:
-                    tb.Text = GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]) + "   po zachodzie słońca";
+                    tb.Text = GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]) + "   po zachodzie słońca";
                     break;
 
                 case 6:
-                    tb.Text = "O zachodzie słońca, ale nie po   " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(planDniaAstro.ZdarzeniePlanuDnia[ZdarzeniePlanuDniaAstroViewModel.SenderId].trybMinutaCombo[combobox.SelectedIndex]);
+                    tb.Text = "O zachodzie słońca, ale nie po   " + GetGodzMinComboValue(zdarzenie.trybGodzinaCombo[combobox.SelectedIndex]) + " : " + GetGodzMinComboValue(zdarzenie.trybMinutaCombo[combobox.SelectedIndex]);
                     break;
             }
 
@@ -407,8 +408,8 @@ namespace KonfiguratorKalendarza
             // time.
             for (int i = 0; i < 14; i++)
             {
-                dzienUzytkownika[i].Dzien = brama.DzienUzytkownika[i].Dzien;
                 dzienUzytkownika[i].Miesiac = brama.DzienUzytkownika[i].Miesiac;
+                dzienUzytkownika[i].Dzien = brama.DzienUzytkownika[i].Dzien;
                 dzienUzytkownika[i].Wlaczone = brama.DzienUzytkownika[i].Wlaczone;
             }
         }

@@ -66,8 +66,6 @@ namespace KonfiguratorKalendarza
 					{
 						IsEnabled = true;
 
-						pinWindow.IsClosed = false;
-
 						myMessageBox_Show("Niepoprawny format PINu.", "Błąd");
 						return;
 					}
@@ -212,6 +210,7 @@ namespace KonfiguratorKalendarza
         {
 			urzadzeniaDataGridSelectedIndex_Previous = -1;
             UrzadzeniaDataGrid.SelectedIndex = -1;
+            Urzadzenie.SelectedIndex = -1;
 
             zapiszButton.IsEnabled = false;
 			MainCanvas.IsEnabled = false;

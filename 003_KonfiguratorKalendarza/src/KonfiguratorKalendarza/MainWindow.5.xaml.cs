@@ -401,6 +401,15 @@ namespace KonfiguratorKalendarza
 
         // wykonaj całą procedurę ustawienia, odczytu, zapisu nazwy
 
+        private void OdczytajNazweButton_Click(object sender, RoutedEventArgs e)
+        {
+            OdczytajNazweUrzadzenia();
+        }
+
+        private void ZapiszNazweButton_Click(object sender, RoutedEventArgs e)
+        {
+            ZapiszNazweUrzadzenia();
+        }
         
         public void OdczytajNazweUrzadzenia()
         {

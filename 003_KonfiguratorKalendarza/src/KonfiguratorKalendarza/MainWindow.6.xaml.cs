@@ -148,6 +148,11 @@ namespace KonfiguratorKalendarza
             return true;
         }
 
+        private void SprawdzPlanButton_Click(object sender, RoutedEventArgs e)
+        {
+            SprawdzJakiPlanAktualnieRealizujeSterownik();
+        }
+
         //sprawdz jaki plan aktualnie realizuje kontroler
         public void SprawdzJakiPlanAktualnieRealizujeSterownik()
         {
@@ -618,7 +623,7 @@ namespace KonfiguratorKalendarza
                 // CP1250 encoding is needed for the Polish letters in headers and action names.
                 // With the default encoding those letters would not render.
                 bfTimes = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA_BOLD, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
-                times_naglowek = new iTextSharp.text.Font(bfTimes, 13, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.BLACK);
+                times_naglowek = new iTextSharp.text.Font(bfTimes, 13, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
 
                 //dodanie naglowka
                 iTextSharp.text.Paragraph Naglowek = new iTextSharp.text.Paragraph();
@@ -629,7 +634,7 @@ namespace KonfiguratorKalendarza
                 iTextSharp.text.pdf.BaseFont bfTimes1;
                 iTextSharp.text.Font times_https;
                 bfTimes1 = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
-                times_https = new iTextSharp.text.Font(bfTimes1, 8, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.BLACK);
+                times_https = new iTextSharp.text.Font(bfTimes1, 8, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
 
                 //dodanie adresu strony www
                 iTextSharp.text.Paragraph wwwAdress = new iTextSharp.text.Paragraph();
@@ -689,7 +694,7 @@ namespace KonfiguratorKalendarza
             string Akcja = string.Empty;
             if (brama.PlanAstro.dzien[dzien].zdarzenie[zdarzenie].Active == true)
             {
-                switch (brama.Plan.dzien[dzien].zdarzenie[zdarzenie].Akcja)
+                switch (brama.PlanAstro.dzien[dzien].zdarzenie[zdarzenie].Akcja)
                 {
                     case 0: Akcja = "Odłącz"; break;
                     case 1: Akcja = "Zamknij"; break;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 
-using HidAPIAdapter;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 
@@ -19,8 +18,6 @@ namespace KonfiguratorKalendarza
             Niepoprawny,
             BladKonfiguracji
         }
-
-        private Brama brama;
 
         /// <summary>
         /// Builds a four-column table with one weekday per column: a header row of day names, then
@@ -40,29 +37,29 @@ namespace KonfiguratorKalendarza
             // CP1250 is needed so Polish letters in the day names and holiday labels render
             // correctly.
             BaseFont baseFontBold = BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, BaseFont.EMBEDDED);
-            iTextSharp.text.Font font = new iTextSharp.text.Font(baseFontBold, 10, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
+            iTextSharp.text.Font font = new iTextSharp.text.Font(baseFontBold, 10, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
             PdfPCell kom0 = new PdfPCell();
             kom0.Border = 0;
-            kom0.BackgroundColor = BaseColor.WHITE;
+            kom0.BackgroundColor = BaseColor.White;
             kom0.AddElement(new Chunk(DzienTygodnia(dzienLewy), font));
             tabela.AddCell(kom0);
 
             PdfPCell kom1 = new PdfPCell();
             kom1.Border = 0;
-            kom1.BackgroundColor = BaseColor.WHITE;
+            kom1.BackgroundColor = BaseColor.White;
             kom1.AddElement(new Chunk(DzienTygodnia(dzienSrodkowy1), font));
             tabela.AddCell(kom1);
 
             PdfPCell kom1_2 = new PdfPCell();
             kom1_2.Border = 0;
-            kom1_2.BackgroundColor = BaseColor.WHITE;
+            kom1_2.BackgroundColor = BaseColor.White;
             kom1_2.AddElement(new Chunk(DzienTygodnia(dzienSrodkowy2), font));
             tabela.AddCell(kom1_2);
 
             PdfPCell kom2 = new PdfPCell();
             kom2.Border = 0;
-            kom2.BackgroundColor = BaseColor.WHITE;
+            kom2.BackgroundColor = BaseColor.White;
             // Even when there is no right-hand day, an empty cell is still added to keep the row
             // at four cells. Without it, the next cell would shift into this column.
             if( dzienPrawy != -1 )
@@ -82,7 +79,7 @@ namespace KonfiguratorKalendarza
                 // The body font is rebuilt on every pass of the loop. It is the same regular
                 // Helvetica at 7 pt for every row.
                 BaseFont baseFont = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.EMBEDDED);
-                iTextSharp.text.Font font2 = new iTextSharp.text.Font(baseFont, 7, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
+                iTextSharp.text.Font font2 = new iTextSharp.text.Font(baseFont, 7, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
                 PdfPCell kom0Row = new PdfPCell();
                 PdfPCell kom1Row = new PdfPCell();
@@ -90,13 +87,13 @@ namespace KonfiguratorKalendarza
                 PdfPCell kom2Row = new PdfPCell();
 
                 kom0Row.Border = 0;
-                kom0Row.BackgroundColor = BaseColor.WHITE;
+                kom0Row.BackgroundColor = BaseColor.White;
                 kom1Row.Border = 0;
-                kom1Row.BackgroundColor = BaseColor.WHITE;
+                kom1Row.BackgroundColor = BaseColor.White;
                 kom1_2Row.Border = 0;
-                kom1_2Row.BackgroundColor = BaseColor.WHITE;
+                kom1_2Row.BackgroundColor = BaseColor.White;
                 kom2Row.Border = 0;
-                kom2Row.BackgroundColor = BaseColor.WHITE;
+                kom2Row.BackgroundColor = BaseColor.White;
                 kom0Row.AddElement(new Chunk(AkcjaInformacje(dzienLewy,i), font2));
                 kom1Row.AddElement(new Chunk(AkcjaInformacje(dzienSrodkowy1,i), font2));
                 kom1_2Row.AddElement(new Chunk(AkcjaInformacje(dzienSrodkowy2, i), font2));
@@ -130,17 +127,17 @@ namespace KonfiguratorKalendarza
             tabela.DefaultCell.Border = 0;
 
             BaseFont baseFontBold = BaseFont.CreateFont(BaseFont.HELVETICA_BOLD, BaseFont.CP1250, BaseFont.EMBEDDED);
-            iTextSharp.text.Font font = new iTextSharp.text.Font(baseFontBold, 10, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
+            iTextSharp.text.Font font = new iTextSharp.text.Font(baseFontBold, 10, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
             PdfPCell kom0 = new PdfPCell();
             kom0.Border = 0;
-            kom0.BackgroundColor = BaseColor.WHITE;
+            kom0.BackgroundColor = BaseColor.White;
             kom0.AddElement(new Chunk("Dni ustawowo wolne", font));
             tabela.AddCell(kom0);
 
             PdfPCell kom1 = new PdfPCell();
             kom1.Border = 0;
-            kom1.BackgroundColor = BaseColor.WHITE;
+            kom1.BackgroundColor = BaseColor.White;
             kom1.AddElement(new Chunk("Dni wolne użytkownika", font));
             tabela.AddCell(kom1);
 
@@ -242,15 +239,15 @@ namespace KonfiguratorKalendarza
                 }
 
                 BaseFont baseFont = BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1250, BaseFont.EMBEDDED);
-                iTextSharp.text.Font font2 = new iTextSharp.text.Font(baseFont, 7, iTextSharp.text.Font.BOLD, BaseColor.BLACK);
+                iTextSharp.text.Font font2 = new iTextSharp.text.Font(baseFont, 7, iTextSharp.text.Font.BOLD, BaseColor.Black);
 
                 PdfPCell kom0Row = new PdfPCell();
                 PdfPCell kom1Row = new PdfPCell();
 
                 kom0Row.Border = 0;
-                kom0Row.BackgroundColor = BaseColor.WHITE;
+                kom0Row.BackgroundColor = BaseColor.White;
                 kom1Row.Border = 0;
-                kom1Row.BackgroundColor = BaseColor.WHITE;
+                kom1Row.BackgroundColor = BaseColor.White;
                 kom0Row.AddElement(new Chunk(dzUstId, font2));
                 kom1Row.AddElement(new Chunk(dzUzytId, font2));
 

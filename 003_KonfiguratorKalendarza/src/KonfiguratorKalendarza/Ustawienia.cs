@@ -10,7 +10,7 @@ namespace KonfiguratorKalendarza
         public static int Jasnosc { get; set; }
         public static int Dzien { get; set; }
         public static int Miesiac { get; set; }
-        public static int Rok { get; set; }
+        public static int Rok { get; set; } = System.DateTime.Now.Year;
         public static int Godzina { get; set; }
         public static int Minuta { get; set; }
         public static bool Auto { get; set; }

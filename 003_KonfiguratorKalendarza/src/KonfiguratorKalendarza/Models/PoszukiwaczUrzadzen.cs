@@ -206,17 +206,19 @@ namespace KonfiguratorKalendarza.Models
         }
 
         /// <summary>
-        /// Any failed programmer call sets the stop flag and makes Szukaj return at once. In that
-        /// case the finished flag is never set to true.
+        /// Any failed programmer call sets the stop flag, then the finished flag, and makes Szukaj
+        /// return at once.
         /// </summary>
         private void ErrorHandler()
         {
             WyswietlKomunikatBleduPolaczeniaProgramatora();
             FlagaStopuSafe = true;
+            FlagaZakonczeniaDzialaniaSafe = true;
         }
 
         private void WyswietlKomunikatBleduPolaczeniaProgramatora()
         {
+            System.Windows.MessageBox.Show("Błąd połączenia z konfiguratorem. Sprawdź czy konfigurator został poprawnie połączony z komputerem. Jeżeli problem będzie się powtarzał odłącz przewód USB od komputera, połącz ponownie po 15 sekundach i spróbuj ponownie", "Błąd połączenia z konfiguratorem");
         }
 
         private bool OdpytajWszystkieNumery()

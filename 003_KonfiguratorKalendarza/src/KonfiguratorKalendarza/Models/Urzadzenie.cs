@@ -296,6 +296,7 @@ namespace KonfiguratorKalendarza.Models
                 this.nazwaByte = nazwa;
                 // TrimEnd removes the space padding that ZapiszNazwe adds to fill 20 bytes.
                 this.nazwa = Encoding.Default.GetString(nazwa).TrimEnd();   //Obcięcie pustych znaków
+                this.NazwaNowa = this.nazwa;
                 return odpowiedz;
             }
             else

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading;
 using Xunit;
 using UrzadzenieHID;
 using WspolneKlasy;
@@ -31,25 +30,18 @@ namespace Testy
             using (HumanInterfaceDevice puszka = new HumanInterfaceDevice(VID, PID))
             {
                 Assert.True(puszka.Connect());
-                Func<RezultatFunkcji>[] kroki =
-                {
+                RezultatFunkcji rezultat = Kolejno(
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia),
                     () => listwa.WybudzUrzadzenie(puszka),
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, Urzadzenie.konfiguracjaRadiaSerwisowa),
-                    () => UstawieniaPuszki.ZmienTimeOut(puszka, Urzadzenie.WritingTimeOut_ms),
-                };
-                foreach (Func<RezultatFunkcji> krok in kroki)
-                {
-                    RezultatFunkcji rezultat = krok();
-                    if (rezultat != RezultatFunkcji.Sukces)
-                        return rezultat;
-                }
+                    () => UstawieniaPuszki.ZmienTimeOut(puszka, Urzadzenie.WritingTimeOut_ms));
+                if (rezultat != RezultatFunkcji.Sukces)
+                    return rezultat;
                 try
                 {
                     byte[] klucz = new byte[4];
                     Random.Shared.NextBytes(klucz);
-                    RezultatFunkcji rezultat = listwa.WlaczSzyfrowanie(puszka, klucz);
-                    return rezultat != RezultatFunkcji.Sukces ? rezultat : operacja(puszka);
+                    return Kolejno(() => listwa.WlaczSzyfrowanie(puszka, klucz), () => operacja(puszka));
                 }
                 finally
                 {
@@ -72,10 +64,7 @@ namespace Testy
             ObservableCollection<Urzadzenie> znalezione = new ObservableCollection<Urzadzenie>();
             poszukiwacz.IdTransmisji = new byte[] { 0x10, 0x20, 0x30 };
             poszukiwacz.znalezioneUrzadzenia = znalezione;
-            Thread watek = new Thread(poszukiwacz.Szukaj);
-            watek.Start();
-            // Jak timer MainWindow: nowe urzadzenia przechodza do listy okna pod blokada poszukiwacza.
-            while (watek.IsAlive)
+            SzukajWWatku(poszukiwacz.Szukaj, () =>
             {
                 lock (poszukiwacz.myLock)
                 {
@@ -83,8 +72,7 @@ namespace Testy
                         if (znalezione.FirstOrDefault(x => x.ID == u.ID) == null)
                             znalezione.Add(u);
                 }
-                watek.Join(100);
-            }
+            });
 
             Assert.True(poszukiwacz.FlagaZakonczeniaDzialaniaSafe);
             Assert.Equal(new[] { "1A-2B-3C-4D Listwa brama", "1A-2B-3C-5E Listwa garaz" }, znalezione.Select(u => u.ID + " " + u.Nazwa).OrderBy(s => s));

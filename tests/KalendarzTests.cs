@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading;
 using Xunit;
 using UrzadzenieHID;
 using WspolneKlasy;
@@ -33,28 +32,21 @@ namespace Testy
             using (HumanInterfaceDevice puszka = new HumanInterfaceDevice(VID, PID))
             {
                 Assert.True(puszka.Connect());
-                Func<RezultatFunkcji>[] kroki =
-                {
+                RezultatFunkcji rezultat = Kolejno(
                     () => UstawieniaPuszki.ZmienRadio(puszka, RejestryPuszki.Radio.ISM_taktowanie),
                     () => UstawieniaPuszki.WylaczSzyfrowanieTransmisji(puszka),
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet),
                     () => UstawieniaPuszki.ZmienTimeOut(puszka, Urzadzenie.SearchingTimeOutWybudzanie_ms),
                     () => sterownik.WybudzUrzadzenie(puszka),
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, Urzadzenie.konfiguracjaRadiaSerwisowa),
-                    () => UstawieniaPuszki.ZmienTimeOut(puszka, Urzadzenie.ReadingTimeOut_ms),
-                };
-                foreach (Func<RezultatFunkcji> krok in kroki)
-                {
-                    RezultatFunkcji rezultat = krok();
-                    if (rezultat != RezultatFunkcji.Sukces)
-                        return rezultat;
-                }
+                    () => UstawieniaPuszki.ZmienTimeOut(puszka, Urzadzenie.ReadingTimeOut_ms));
+                if (rezultat != RezultatFunkcji.Sukces)
+                    return rezultat;
                 try
                 {
                     byte[] klucz = new byte[4];
                     Random.Shared.NextBytes(klucz);
-                    RezultatFunkcji rezultat = sterownik.WlaczSzyfrowanie(puszka, klucz);
-                    return rezultat != RezultatFunkcji.Sukces ? rezultat : operacja(puszka);
+                    return Kolejno(() => sterownik.WlaczSzyfrowanie(puszka, klucz), () => operacja(puszka));
                 }
                 finally
                 {
@@ -70,10 +62,7 @@ namespace Testy
             ObservableCollection<Urzadzenie> znalezione = new ObservableCollection<Urzadzenie>();
             poszukiwacz.IdTransmisji = new byte[] { 0x10, 0x20, 0x30 };
             poszukiwacz.znalezioneUrzadzenia = znalezione;
-            Thread watek = new Thread(poszukiwacz.Szukaj);
-            watek.Start();
-            // Jak timer MainWindow: nowe urzadzenia przechodza do listy okna pod blokada poszukiwacza.
-            while (watek.IsAlive)
+            SzukajWWatku(poszukiwacz.Szukaj, () =>
             {
                 lock (poszukiwacz.myLock)
                 {
@@ -81,8 +70,7 @@ namespace Testy
                         if (znalezione.FirstOrDefault(x => x.ID == u.ID) == null)
                             znalezione.Add(u);
                 }
-                watek.Join(100);
-            }
+            });
 
             Assert.True(poszukiwacz.FlagaZakonczeniaDzialaniaSafe);
             Assert.Equal(new[] { "2B-3C-4D-5E Kalendarz hala", "2B-3C-4D-6F Kalendarz parking" }, znalezione.Select(u => u.ID + " " + u.Nazwa).OrderBy(s => s));

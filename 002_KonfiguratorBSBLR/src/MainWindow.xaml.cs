@@ -188,8 +188,8 @@ namespace KonfiguratorBSBLR
         #region Wybrana listwa
 
         /// <summary>
-        /// Choosing a strip checks the PIN from the PIN box and reads its settings into the
-        /// controls. Only then is the settings panel enabled. On a failure the selection is
+        /// Choosing a strip checks the PIN from the PIN box and reads its settings and name into
+        /// the controls. Only then is the settings panel enabled. On a failure the selection is
         /// cleared, so the same row can be chosen again, for example after correcting the PIN.
         /// </summary>
         private void UrzadzeniaDataGrid_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -212,7 +212,8 @@ namespace KonfiguratorBSBLR
                 {
                     RezultatFunkcji rezultat;
                     if ((rezultat = urzadzenie.SprawdzPin2(myDevice)) != RezultatFunkcji.Sukces) return rezultat;
-                    return urzadzenie.OdczytajNastawy(myDevice);
+                    if ((rezultat = urzadzenie.OdczytajNastawy(myDevice)) != RezultatFunkcji.Sukces) return rezultat;
+                    return urzadzenie.OdczytajNazweUrzadzenia(myDevice);
                 }, Urzadzenie.ReadingTimeOut_ms))
             {
                 UrzadzeniaDataGrid.SelectedIndex = -1;
@@ -227,6 +228,7 @@ namespace KonfiguratorBSBLR
             SygnalizacjaBledowCheckBox.IsChecked = urzadzenie.SygnalizacjaBledow;
             SygnalizacjaUzyciaListwyCheckBox.IsChecked = urzadzenie.SygnalizacjaUzyciaListwy;
             ustawieniaGrid.IsEnabled = true;
+            UrzadzeniaDataGrid.Items.Refresh();
         }
 
         private void ZapiszButton_Click(object sender, RoutedEventArgs e)
@@ -284,8 +286,8 @@ namespace KonfiguratorBSBLR
         #region Komunikacja z listwą
 
         /// <summary>
-        /// One radio session with the selected strip, in the order of Odpytywacz.PobudzUrzadzenie:
-        /// wake it under the normal-operation radio settings, switch to the service settings and
+        /// One radio session with the selected strip, in the order of Odpytywacz.PobudzUrzadzenie
+        /// after switching the dongle's encryption off: wake it under the normal-operation radio settings, switch to the service settings and
         /// the given timeout, secure the link with a fresh seed, then run the operation. The first
         /// failure is shown and ends the session. Encryption is switched off again once it was
         /// attempted, and the connection is closed in every case.
@@ -299,6 +301,9 @@ namespace KonfiguratorBSBLR
             try
             {
                 if (!myDevice.Connect()) return PokazBlad(RezultatFunkcji.WSTEPNE_POLACZENIE_NIEPOPRAWNE);
+                // The previous session may have left the dongle encrypting (a strip that stopped
+                // answering, or a Reset), so every session starts in the clear.
+                if ((rezultat = UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
                 if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
                 if ((rezultat = urzadzenie.WybudzUrzadzenie(myDevice)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
                 if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);

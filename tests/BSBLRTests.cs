@@ -31,6 +31,7 @@ namespace Testy
             {
                 Assert.True(puszka.Connect());
                 RezultatFunkcji rezultat = Kolejno(
+                    () => UstawieniaPuszki.WylaczSzyfrowanieTransmisji(puszka),
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia),
                     () => listwa.WybudzUrzadzenie(puszka),
                     () => FunkcjePuszki.UstawRejestryRadia(puszka, Urzadzenie.konfiguracjaRadiaSerwisowa),

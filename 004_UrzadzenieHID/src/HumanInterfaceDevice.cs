@@ -75,6 +75,8 @@ namespace UrzadzenieHID
 
         public Boolean ReConnect()
         {
+            // The stream of the earlier Connect is closed before a new one is opened.
+            Dispose();
             myDevice = null;
             return Connect();
         }
@@ -157,6 +159,8 @@ namespace UrzadzenieHID
                 }
                 catch
                 {
+                    // Nothing is kept from a failed search, so the next call searches again.
+                    myDevice = null;
                 }
             }
         }

@@ -149,6 +149,12 @@ namespace Testy
             Assert.Equal(RezultatFunkcji.Sukces, Operacja(odczytana, odczytana.OdczytajNazweUrzadzenia));
             Assert.Equal("Wjazd od ulicy", odczytana.Nazwa);
             Assert.Equal("Wjazd od ulicy", odczytana.NazwaNowa);
+
+            // Dluzsza nazwa jest przycinana do 20 znakow.
+            listwa.NazwaNowa = "Wjazd od ulicy Polnej 12";
+            Assert.Equal(RezultatFunkcji.Sukces, Operacja(listwa, listwa.ZapiszNazwe));
+            Assert.Equal(RezultatFunkcji.Sukces, Operacja(odczytana, odczytana.OdczytajNazweUrzadzenia));
+            Assert.Equal("Wjazd od ulicy Polne", odczytana.Nazwa);
         }
 
         [Fact]

@@ -201,8 +201,13 @@ namespace KonfiguratorBSBLR
 
                 case Stan.UzytkownikTak:
                     // The final confirming poll was heard, so the single device left in wszystkie
-                    // is the result.
-                    if (znalezionoJednoUrzadzenie)
+                    // is the result. With no candidate left (all found devices were virtual) the
+                    // identification failed, as after a "no".
+                    if (znalezionoJednoUrzadzenie && wszystkie.Count == 0)
+                    {
+                        ObecnyStan = Stan.UzytkownikNie;
+                    }
+                    else if (znalezionoJednoUrzadzenie)
                     {
                         descriptionLabel.Text = "Zidentyfikowana listwa bezpieczeństwa:" + Environment.NewLine + 
                             "ID: " + wszystkie.ElementAt(0).ID + Environment.NewLine + 
@@ -334,6 +339,7 @@ namespace KonfiguratorBSBLR
                 znalezioneUrzadzenie = wszystkie.ElementAt(0);
 
             flagaKoncaSafe = true;
+            Timer_100ms.Stop();
             this.Close();
         }
 

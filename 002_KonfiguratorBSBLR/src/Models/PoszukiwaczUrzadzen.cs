@@ -49,7 +49,10 @@ namespace KonfiguratorBSBLR.Models
         /// </summary>
         public void Szukaj()
         {
-            noweUrzadzenia.Clear();
+            lock (myLock)
+            {
+                noweUrzadzenia.Clear();
+            }
             FlagaZakonczeniaDzialaniaSafe = false;
             myDevice = new HumanInterfaceDevice(1240, 21931);
             if (myDevice.Connect())

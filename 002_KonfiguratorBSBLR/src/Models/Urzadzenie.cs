@@ -197,9 +197,10 @@ namespace KonfiguratorBSBLR.Models
         public RezultatFunkcji ZapiszNazwe(HumanInterfaceDevice myDevice)
         {
             RezultatFunkcji rezultat = RezultatFunkcji.Sukces;
-            // NazwaNowa is not length-checked here. Once encoded, a name longer than
-            // nazwaMaxLength bytes makes CopyTo throw. Shorter names are padded with spaces (0x20)
-            // up to exactly 20 bytes.
+            // ASCII gives one byte a character, so a longer NazwaNowa is cut to its first
+            // nazwaMaxLength characters. Shorter names are padded with spaces (0x20) up to exactly
+            // 20 bytes.
+            if (NazwaNowa.Length > nazwaMaxLength) NazwaNowa = NazwaNowa.Substring(0, nazwaMaxLength);
             nazwaByte = System.Text.Encoding.ASCII.GetBytes(NazwaNowa);
             byte[] source = new byte[nazwaMaxLength];
             nazwaByte.CopyTo(source, 0);

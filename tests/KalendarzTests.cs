@@ -90,13 +90,15 @@ namespace Testy
             sterownik.DniWolneUzytkownika[20] = 0x12;
             sterownik.KonfiguracjaOdbiornika = new byte[] { 0, 7, 3, 5, 10, 20 };
 
+            // Wszystkie 28 bajtow dni uzytkownika sa nadpisywane, takze stare dane na koncu.
+            Assert.Equal(RezultatFunkcji.Sukces, Operacja(sterownik, p => FunkcjeUrzadzenia.Zapisz(p, Urzadzenie.KlasaByte, KalendarzHala, 0xF3, Enumerable.Repeat((byte)0x77, 28).ToArray())));
             Assert.Equal(RezultatFunkcji.Sukces, Operacja(sterownik, sterownik.ZapiszNastawy));
             Urzadzenie odczytany = Sterownik("1234");
             Assert.Equal(RezultatFunkcji.Sukces, Operacja(odczytany, odczytany.OdczytajNastawy));
             Assert.Equal(TrybKalendarza.Godzinowy, odczytany.Tryb);
             Assert.Equal(sterownik.PlanGodzinowy, odczytany.PlanGodzinowy);
             Assert.Equal(sterownik.DniWolneUstawowo, odczytany.DniWolneUstawowo);
-            Assert.Equal(sterownik.DniWolneUzytkownika, odczytany.DniWolneUzytkownika.Take(21));
+            Assert.Equal(sterownik.DniWolneUzytkownika, odczytany.DniWolneUzytkownika);
             Assert.Equal(sterownik.KonfiguracjaOdbiornika, odczytany.KonfiguracjaOdbiornika);
 
             // Sterownik trzyma przekazniki o 1 wieksze: stanu 0 nie rozpoznaje.

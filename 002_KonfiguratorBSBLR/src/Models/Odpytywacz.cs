@@ -65,12 +65,12 @@ namespace KonfiguratorBSBLR.Models
         /// Opens its own adapter connection for every device. It wakes the device under the
         /// normal-operation radio settings, then asks it to respond under the service settings. It
         /// returns the first failing result, or WSTEPNE_POLACZENIE_NIEPOPRAWNE when the adapter
-        /// does not connect.
+        /// does not connect. The connection is closed on every return.
         /// </summary>
         public static RezultatFunkcji PobudzUrzadzenie(Urzadzenie urzadzenie)
         {
             RezultatFunkcji rezultat;
-            HumanInterfaceDevice myDevice = new HumanInterfaceDevice(1240, 21931);
+            using HumanInterfaceDevice myDevice = new HumanInterfaceDevice(1240, 21931);
             if (myDevice.Connect())
             {
                 if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.SUCCEED)

@@ -170,7 +170,13 @@ namespace KonfiguracjaKalendarza
                     break;
 
                 case Stan.UzytkownikTak:
-                    if (znalezionoJednoUrzadzenie)//urzadzenie zostało zidentyfikowane - pora zakonczyć zawartość tego okna
+                    // With no candidate left (all found devices were virtual) the identification
+                    // failed, as after a "no".
+                    if (znalezionoJednoUrzadzenie && wszystkie.Count == 0)
+                    {
+                        ObecnyStan = Stan.UzytkownikNie;
+                    }
+                    else if (znalezionoJednoUrzadzenie)//urzadzenie zostało zidentyfikowane - pora zakonczyć zawartość tego okna
                     {
                         descriptionLabel.Text = "Zidentyfikowany kontroler Kalendarz:" + Environment.NewLine + "ID: " + wszystkie[0].ID + Environment.NewLine + "Nazwa: " + wszystkie[0].Nazwa;
                         HideButtons();
@@ -280,6 +286,7 @@ namespace KonfiguracjaKalendarza
             if (znalezionoJednoUrzadzenie && wszystkie.Count > 0)
                 znalezioneUrzadzenie = wszystkie[0];
             flagaKoncaSafe = true;
+            Timer_100ms.Stop();
             Close();
         }
 

@@ -253,6 +253,8 @@ namespace KonfiguratorKalendarza
                 // weekday.
                 if (CheckDzienCorrect())
                 {
+                    // CheckDzienCorrect turned the handler back on, so it is muted again here.
+                    isDzienComboSelectionChangedEnable = false;
                     dzienCombo.SelectedIndex = dzien - 1;
                     SetDzienTygodnia();
                 }

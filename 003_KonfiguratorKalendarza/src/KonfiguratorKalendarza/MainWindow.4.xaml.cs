@@ -371,12 +371,12 @@ namespace KonfiguratorKalendarza
 
 					if(brama.PlanAstro.dzien[i].zdarzenie[j].Active == false)
 					{
-						brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced = 0;
 						brama.PlanAstro.dzien[i].zdarzenie[j].Akcja = 0;
-						// TrybSeleced was reset to 0 just above, so this clears mode 0's time, not
-						// the time of the mode that was read.
+						// The time of the mode that was read is cleared before TrybSeleced goes back
+						// to 0, so no mode keeps the inactive hour 24.
 						brama.PlanAstro.dzien[i].zdarzenie[j].Tryb[brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced].Godzina = 0;  					
 						brama.PlanAstro.dzien[i].zdarzenie[j].Tryb[brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced].Minuta = 0; 
+						brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced = 0;
 					}
 				}
 			}
@@ -530,9 +530,9 @@ namespace KonfiguratorKalendarza
 				return;			
 			}
 
-			// The result of the read is ignored. If it fails, the editor is refilled from whatever
-			// the device record already holds.
-			OdczytajNastawyUrzadzenia();		
+			// A failed read has shown its error already; the editor keeps what it shows.
+			if(!OdczytajNastawyUrzadzenia())
+				return;
 			WczytajUstawieniaUrzadzenia(Urzadzenie.SelectedIndex);
 			
 			ShowDzienUzytkownikaConfiguration();
@@ -575,10 +575,10 @@ namespace KonfiguratorKalendarza
 				return;				
 			}
 
-			// The mode is set on the record, but ZapiszUstawieniaUrzadzenia then overwrites Tryb
-			// from the mode combo.
-			znalezioneUrzadzenia[Urzadzenie.SelectedIndex].Tryb = TrybKalendarza.Godzinowy;
+			// ZapiszUstawieniaUrzadzenia takes Tryb from the mode combo, so the mode of this button
+			// is set on the record after it.
 			ZapiszUstawieniaUrzadzenia(Urzadzenie.SelectedIndex);
+			znalezioneUrzadzenia[Urzadzenie.SelectedIndex].Tryb = TrybKalendarza.Godzinowy;
 
 			WyslijPlanDoKontroleraDialogBoxShow();
 		}
@@ -591,8 +591,8 @@ namespace KonfiguratorKalendarza
 				return;	
 			}
 
-			znalezioneUrzadzenia[Urzadzenie.SelectedIndex].Tryb = TrybKalendarza.Astro;
 			ZapiszUstawieniaUrzadzenia(Urzadzenie.SelectedIndex);
+			znalezioneUrzadzenia[Urzadzenie.SelectedIndex].Tryb = TrybKalendarza.Astro;
 
 			WyslijPlanDoKontroleraDialogBoxShow();
         }

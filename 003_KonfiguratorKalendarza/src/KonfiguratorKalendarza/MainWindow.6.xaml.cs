@@ -604,7 +604,7 @@ namespace KonfiguratorKalendarza
                 naglowek = "                " + naglowek;
 
                 //stworzenie strumienia do zapisania pdf
-                System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
+                using System.IO.FileStream fs = new System.IO.FileStream(file, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
 
                 //stworzenie dokumentu
                 iTextSharp.text.Document doc = new iTextSharp.text.Document();

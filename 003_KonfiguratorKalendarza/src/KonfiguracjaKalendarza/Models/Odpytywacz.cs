@@ -51,12 +51,12 @@ namespace KonfiguracjaKalendarza.Models
         /// Opens its own USB HID session for each device. The steps must run in this order: radio
         /// standby, packet radio registers and the wake timeout before waking, then service radio
         /// settings and the reading timeout before OdezwijSie. The first step that fails returns
-        /// false and skips the rest.
+        /// false and skips the rest. The session is closed on every return.
         /// </summary>
         public bool PobudzUrzadzenie(Urzadzenie urzadzenie)
         {
             //------------------session with USB device begin----------
-            HumanInterfaceDevice usbDevice = new HumanInterfaceDevice(0x04D8, 0x55AB);
+            using HumanInterfaceDevice usbDevice = new HumanInterfaceDevice(0x04D8, 0x55AB);
             if (usbDevice.Connect())
             {
                 //------------------setting interface ready for session----------

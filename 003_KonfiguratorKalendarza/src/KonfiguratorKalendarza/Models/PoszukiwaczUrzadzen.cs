@@ -39,7 +39,10 @@ namespace KonfiguratorKalendarza.Models
         public void Szukaj()
         {
             // Clears the results of the previous search and marks this one as running.
-            noweUrzadzenia.Clear();
+            lock (myLock)
+            {
+                noweUrzadzenia.Clear();
+            }
             FlagaZakonczeniaDzialaniaSafe = false;
 
             myDevice = new HumanInterfaceDevice(1240, 21931);

@@ -130,7 +130,7 @@ namespace KonfiguratorKalendarza.Models
             this.PlanGodzinowy = new byte[8 * 3 * 8];
             this.PlanAstro = new byte[8 * 3 * 4];
             this.DniWolneUstawowo = new byte[2];
-            this.DniWolneUzytkownika = new byte[21];
+            this.DniWolneUzytkownika = new byte[28];
             this.KonfiguracjaOdbiornika = new byte[6];
             this.AktualnaDataIGodzina = new byte[5];
             this.WspolrzedneGPS = new byte[4];
@@ -166,7 +166,7 @@ namespace KonfiguratorKalendarza.Models
             this.PlanGodzinowy = new byte[8 * 3 * 8];
             this.PlanAstro = new byte[8 * 3 * 4];
             this.DniWolneUstawowo = new byte[2];
-            this.DniWolneUzytkownika = new byte[21];
+            this.DniWolneUzytkownika = new byte[28];
             this.KonfiguracjaOdbiornika = new byte[6];
             this.AktualnaDataIGodzina = new byte[5];
             this.WspolrzedneGPS = new byte[4];
@@ -198,7 +198,7 @@ namespace KonfiguratorKalendarza.Models
             this.PlanGodzinowy = new byte[8 * 3 * 8];
             this.PlanAstro = new byte[8 * 3 * 4];
             this.DniWolneUstawowo = new byte[2];
-            this.DniWolneUzytkownika = new byte[21];
+            this.DniWolneUzytkownika = new byte[28];
             this.KonfiguracjaOdbiornika = new byte[6];
             this.AktualnaDataIGodzina = new byte[5];
             this.WspolrzedneGPS = new byte[4];

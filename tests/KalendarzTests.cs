@@ -25,7 +25,7 @@ namespace Testy
         }
 
         /// <summary>
-        /// Kolejnosc krokow jak w operacjach radiowych MainWindow (MainWindow.5/6.xaml.cs).
+        /// Kolejnosc krokow jak w operacjach radiowych MainWindow (MainWindow.PrzyciskiKonfiguracyjne.cs, MainWindow.OperacjeNaSterowniku.cs).
         /// </summary>
         private static RezultatFunkcji Operacja(Urzadzenie sterownik, Func<HumanInterfaceDevice, RezultatFunkcji> operacja)
         {

@@ -153,12 +153,11 @@ namespace KonfiguratorBSBLR
             IdentyfikujButton.IsEnabled = false;
 
             // Each search gets three random bytes as its transmission ID.
-            Random rand = new Random();
-            byte[] buf = new byte[3];
-            rand.NextBytes(buf);
+            byte[] idTransmisji = new byte[3];
+            new Random().NextBytes(idTransmisji);
 
             szukanieWToku = true;
-            poszukiwacz.IdTransmisji = buf;
+            poszukiwacz.IdTransmisji = idTransmisji;
             // Szukaj leaves the stop flag set after every run, so it is cleared before the next.
             poszukiwacz.FlagaStopuSafe = false;
             poszukiwacz.znalezioneUrzadzenia = znalezioneUrzadzenia;

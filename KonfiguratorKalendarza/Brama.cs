@@ -122,9 +122,9 @@ namespace KonfiguratorKalendarza
             set
             {
                 // A null value throws here, because the width calculation reads Length first.
-                int length = GetStringPxLenght(value);
+                int szerokosc = GetStringPxLenght(value);
 
-                if ((value.Length > 14) || (length >= 127))
+                if ((value.Length > 14) || (szerokosc >= 127))
                     MessageBox.Show("Nazwa jest za długa", "Nazwa", MessageBoxButton.OK, MessageBoxImage.None);
                 else
                 {
@@ -142,9 +142,9 @@ namespace KonfiguratorKalendarza
             get { return nazwaLiniaDruga; }
             set
             {
-                int length = GetStringPxLenght(value);
+                int szerokosc = GetStringPxLenght(value);
 
-                if ((value.Length > 14) || (length >= 127))
+                if ((value.Length > 14) || (szerokosc >= 127))
                     MessageBox.Show("Nazwa jest za długa", "Nazwa", MessageBoxButton.OK, MessageBoxImage.None);
                 else
                 {
@@ -333,7 +333,7 @@ namespace KonfiguratorKalendarza
 
             byte symbolByte;
             char symbolChar;
-            string pomocnicza;
+            string nazwa;
 
 
             if (linia == 1)
@@ -342,13 +342,13 @@ namespace KonfiguratorKalendarza
                 // the width under 127.
                 wynik[0] = (byte)dlugoscNazwyLiniaPierwsza;
                 wynik[1] = (byte)GetStringPxLenght(nazwaLiniaPierwsza);
-                pomocnicza = nazwaLiniaPierwsza;
+                nazwa = nazwaLiniaPierwsza;
             }
             else if (linia == 2)
             {
                 wynik[0] = (byte)dlugoscNazwyLiniaDruga;
                 wynik[1] = (byte)GetStringPxLenght(nazwaLiniaDruga);
-                pomocnicza = nazwaLiniaDruga;
+                nazwa = nazwaLiniaDruga;
             }
             else
                 return wynik;
@@ -357,7 +357,7 @@ namespace KonfiguratorKalendarza
             // into bytes 2 to 15.
             for (int i = 0; i < wynik[0]; i++)
             {
-                symbolChar = pomocnicza.ElementAt(i);
+                symbolChar = nazwa.ElementAt(i);
 
                 // Letters map to the same code regardless of case, and any unlisted character gets
                 // the fallback code 164.

@@ -306,20 +306,20 @@ namespace KonfiguratorKalendarza
         /// </summary>
         private string SetDzienTygodnia(int dzien, int miesiac)
         {
-            int rok, zmienna;
+            int rok, poprawka;
 
             if (miesiac < 3)
             {
                 rok = DateTime.Now.Year - 1;
-                zmienna = 0;
+                poprawka = 0;
             }
             else
             {
                 rok = DateTime.Now.Year;
-                zmienna = 2;
+                poprawka = 2;
             }
 
-            int wynik = (((23 * miesiac) / 9) + dzien + 4 + DateTime.Now.Year + (rok / 4) - (rok / 100) + (rok / 400) - zmienna) % 7;
+            int wynik = (((23 * miesiac) / 9) + dzien + 4 + DateTime.Now.Year + (rok / 4) - (rok / 100) + (rok / 400) - poprawka) % 7;
 
             switch (wynik)
             {
@@ -343,7 +343,7 @@ namespace KonfiguratorKalendarza
             label.HorizontalAlignment = HorizontalAlignment.Left;
             label.VerticalAlignment = VerticalAlignment.Top;
             label.HorizontalContentAlignment = HorizontalAlignment.Left;
-            label.Foreground = new SolidColorBrush(Color.FromArgb((byte)255, (byte)180, (byte)180, (byte)180));
+            label.Foreground = new SolidColorBrush(Color.FromArgb(255, 180, 180, 180));
         }
 
 

@@ -353,21 +353,21 @@ namespace KonfiguratorKalendarza
         /// </summary>
         private void SetDzienTygodnia()
         {
-            int rok, m;
+            int rok, poprawka;
             if (miesiac < 3)
             {
                 rok = Ustawienia.Rok - 1;
-                m = 0;
+                poprawka = 0;
             }
             else
             {
                 rok = Ustawienia.Rok;
-                m = 2;
+                poprawka = 2;
             }
 
-            // Worked example: 1 January 2024 gives rok 2023 and m 0; 23*1/9=2, so
+            // Worked example: 1 January 2024 gives rok 2023 and poprawka 0; 23*1/9=2, so
             // 2+1+4+2024+505-20+5 = 2521, and 2521 % 7 = 1, which is Monday.
-            dzienTygodnia = (int)(23 * miesiac / 9 + dzien + 4 + Ustawienia.Rok + rok / 4 - rok / 100 + rok / 400 - m) % 7;
+            dzienTygodnia = (23 * miesiac / 9 + dzien + 4 + Ustawienia.Rok + rok / 4 - rok / 100 + rok / 400 - poprawka) % 7;
             ShowDzienTygodnia();
         }
 

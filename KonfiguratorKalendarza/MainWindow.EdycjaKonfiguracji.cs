@@ -306,7 +306,7 @@ namespace KonfiguratorKalendarza
             ComboBox combobox = (ComboBox)sender;
             ZdarzeniePlanuDniaAstroViewModel zdarzenie = System.Array.Find(planDniaAstro.ZdarzeniePlanuDnia, z => z.trybCombo == combobox);
 
-            StackPanel myResourceDictionary = new StackPanel();
+            StackPanel panel = new StackPanel();
 
 
             TextBlock tb = new TextBlock();
@@ -315,8 +315,8 @@ namespace KonfiguratorKalendarza
             tb.HorizontalAlignment = HorizontalAlignment.Center;
 
 
-            myResourceDictionary.Orientation = Orientation.Horizontal;
-            myResourceDictionary.Margin = new Thickness(0);
+            panel.Orientation = Orientation.Horizontal;
+            panel.Margin = new Thickness(0);
 
             tb.Text = combobox.SelectedIndex.ToString();
 
@@ -355,21 +355,19 @@ namespace KonfiguratorKalendarza
                     break;
             }
 
-            myResourceDictionary.Children.Add(tb);
+            panel.Children.Add(tb);
 
             // The presenter content is replaced by hand. It is overwritten again when WPF
             // re-applies the selection template, which is why callers force a refresh after every
             // change.
-            cp.Content = myResourceDictionary;
+            cp.Content = panel;
         }
 
         private string GetGodzMinComboValue(ComboBox combo)
         {
             // The selected index is the value itself, shown with two digits. For example, index 7
             // in the hour combo and index 5 in the minute combo give "07 : 05".
-            string value = combo.SelectedIndex.ToString("00");
-
-            return value;
+            return combo.SelectedIndex.ToString("00");
         }
 
 

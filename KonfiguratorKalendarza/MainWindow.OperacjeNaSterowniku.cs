@@ -618,28 +618,28 @@ namespace KonfiguratorKalendarza
                 //otwarcie dokumentu do edycji
                 doc.Open();
 
-                iTextSharp.text.pdf.BaseFont bfTimes;
-                iTextSharp.text.Font times_naglowek;
+                iTextSharp.text.pdf.BaseFont bfNaglowka;
+                iTextSharp.text.Font czcionkaNaglowka;
                 // CP1250 encoding is needed for the Polish letters in headers and action names.
                 // With the default encoding those letters would not render.
-                bfTimes = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA_BOLD, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
-                times_naglowek = new iTextSharp.text.Font(bfTimes, 13, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
+                bfNaglowka = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA_BOLD, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                czcionkaNaglowka = new iTextSharp.text.Font(bfNaglowka, 13, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
 
                 //dodanie naglowka
                 iTextSharp.text.Paragraph Naglowek = new iTextSharp.text.Paragraph();
                 Naglowek.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
-                Naglowek.Add(new iTextSharp.text.Chunk(naglowek, times_naglowek));
+                Naglowek.Add(new iTextSharp.text.Chunk(naglowek, czcionkaNaglowka));
                 doc.Add(Naglowek);
 
-                iTextSharp.text.pdf.BaseFont bfTimes1;
-                iTextSharp.text.Font times_https;
-                bfTimes1 = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
-                times_https = new iTextSharp.text.Font(bfTimes1, 8, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
+                iTextSharp.text.pdf.BaseFont bfAdresuWww;
+                iTextSharp.text.Font czcionkaAdresuWww;
+                bfAdresuWww = iTextSharp.text.pdf.BaseFont.CreateFont(iTextSharp.text.pdf.BaseFont.HELVETICA, iTextSharp.text.pdf.BaseFont.CP1250, iTextSharp.text.pdf.BaseFont.EMBEDDED);
+                czcionkaAdresuWww = new iTextSharp.text.Font(bfAdresuWww, 8, iTextSharp.text.Font.BOLD, iTextSharp.text.BaseColor.Black);
 
                 //dodanie adresu strony www
                 iTextSharp.text.Paragraph wwwAdress = new iTextSharp.text.Paragraph();
                 wwwAdress.Alignment = iTextSharp.text.Element.ALIGN_LEFT;
-                wwwAdress.Add(new iTextSharp.text.Chunk("                          www.producent.example", times_https));
+                wwwAdress.Add(new iTextSharp.text.Chunk("                          www.producent.example", czcionkaAdresuWww));
                 doc.Add(wwwAdress);
 
                 doc.Add(new iTextSharp.text.Paragraph("\n"));

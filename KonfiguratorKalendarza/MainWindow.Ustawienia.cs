@@ -25,16 +25,14 @@ namespace KonfiguratorKalendarza
             {
                 Microsoft.Win32.OpenFileDialog dlg = new Microsoft.Win32.OpenFileDialog();
 
-                Nullable<bool> result = dlg.ShowDialog();
-
-                if (result == true)
+                if (dlg.ShowDialog() == true)
                 {
                     string filename = dlg.FileName;
 
                     // The virtual entry is added and selected before reading, because
                     // OdczytajKonfiguracje writes through Models.Urzadzenie.SelectedIndex.
-                    Models.Urzadzenie nd = new Models.Urzadzenie();//dodajemy wirtualne wykryte 
-                    znalezioneUrzadzenia.Add(nd);
+                    Models.Urzadzenie noweUrzadzenie = new Models.Urzadzenie();//dodajemy wirtualne wykryte 
+                    znalezioneUrzadzenia.Add(noweUrzadzenie);
                     UrzadzeniaDataGridRefresh();
                     UrzadzeniaDataGridEnable();
                     UrzadzeniaDataGrid.SelectedIndex = znalezioneUrzadzenia.Count - 1;
@@ -47,7 +45,7 @@ namespace KonfiguratorKalendarza
                         return;
                     }
                     //połaczenie wirtualnego z wykrytym
-                    nd.Nazwa = znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].Nazwa;
+                    noweUrzadzenie.Nazwa = znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].Nazwa;
                     NazwaTextBox_Inside.Text = znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].Nazwa;
 
                     Ustawienia_TabItem.IsSelected = true;
@@ -87,15 +85,12 @@ namespace KonfiguratorKalendarza
             dlg.FileName = znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].Nazwa; // Default file name
             dlg.DefaultExt = "cfg"; // Default file extension
 
-            Nullable<bool> result = dlg.ShowDialog();
-
             // Process save file dialog box results
-            if (result == true)//jeżeli wybraliśmy konkretny plik
+            if (dlg.ShowDialog() == true)//jeżeli wybraliśmy konkretny plik
             {
 
                 // Save document
-                string filename = dlg.FileName;
-                ZapiszKonfiguracje(filename);
+                ZapiszKonfiguracje(dlg.FileName);
             }
         }
         /// <summary>
@@ -115,10 +110,10 @@ namespace KonfiguratorKalendarza
                     // The first two lines are the device class as decimal numbers, written from
                     // KlasaByte. A file from another device type is rejected before any setting is
                     // overwritten.
-                    byte[] bajty = new byte[2];
-                    bajty[0] = System.Convert.ToByte(sr.ReadLine());
-                    bajty[1] = System.Convert.ToByte(sr.ReadLine());
-                    if (!(bajty[0].Equals(Models.Urzadzenie.KlasaByte[0]) && bajty[1].Equals(Models.Urzadzenie.KlasaByte[1])))
+                    byte[] klasaZPliku = new byte[2];
+                    klasaZPliku[0] = System.Convert.ToByte(sr.ReadLine());
+                    klasaZPliku[1] = System.Convert.ToByte(sr.ReadLine());
+                    if (!(klasaZPliku[0].Equals(Models.Urzadzenie.KlasaByte[0]) && klasaZPliku[1].Equals(Models.Urzadzenie.KlasaByte[1])))
                     {
                         myMessageBox_Show("Wybrany plik konfiguracyjny należy do innego typu urządzeń.", "Błąd odczytu");
                         return false;
@@ -205,8 +200,8 @@ namespace KonfiguratorKalendarza
             {
                 using (System.IO.StreamWriter sw = new System.IO.StreamWriter(pathToConfigFile))
                 {
-                    sw.WriteLine((int)Models.Urzadzenie.KlasaByte[0]);
-                    sw.WriteLine((int)Models.Urzadzenie.KlasaByte[1]);
+                    sw.WriteLine(Models.Urzadzenie.KlasaByte[0]);
+                    sw.WriteLine(Models.Urzadzenie.KlasaByte[1]);
                                         
                     sw.WriteLine(kalendarzModeCombo.SelectedIndex.ToString());
                     sw.WriteLine(brama.Przekaznik_1.ToString());
@@ -363,10 +358,10 @@ namespace KonfiguratorKalendarza
             else
             {
                 nowyPin_textBox.Text = string.Empty;
-                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[0] = (byte)(0);
-                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[1] = (byte)(0);
-                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[2] = (byte)(0);
-                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[3] = (byte)(0);
+                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[0] = 0;
+                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[1] = 0;
+                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[2] = 0;
+                znalezioneUrzadzenia[Models.Urzadzenie.SelectedIndex].nowyPin[3] = 0;
             }
         }
         #endregion
@@ -631,9 +626,9 @@ namespace KonfiguratorKalendarza
             }
             // Names are limited to 20 characters. Assigning Text re-enters this handler once with
             // the trimmed text.
-            if (NazwaTextBox_Inside.Text.Length > 20)
+            if (NazwaTextBox_Inside.Text.Length > Models.Urzadzenie.nazwaMaxLength)
             {
-                NazwaTextBox_Inside.Text = NazwaTextBox_Inside.Text.Substring(0, 20);
+                NazwaTextBox_Inside.Text = NazwaTextBox_Inside.Text.Substring(0, Models.Urzadzenie.nazwaMaxLength);
                 NazwaTextBox_Inside.SelectionStart = NazwaTextBox_Inside.Text.Length;
                 NazwaTextBox_Inside.SelectionLength = 0;
             }

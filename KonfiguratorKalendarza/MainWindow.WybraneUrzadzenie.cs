@@ -229,7 +229,6 @@ namespace KonfiguratorKalendarza
         }
 		public string GetNewShortDescription()
 		{
-			string description;
 			string endLine = Environment.NewLine;
 
 			int ileWlaczonychDniUstawowychWolnych = 0;
@@ -248,7 +247,7 @@ namespace KonfiguratorKalendarza
 
 			// Padding lines up the columns in the fixed-width summary box. Assumes the selected
 			// index is valid, which the caller checks.
-			description = 
+			return 
 				"Nazwa: " + (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].NazwaNowa + ",").PadRight(21, ' ') + 
 				"\t\tTryb pracy: " + ((TrybKalendarza) kalendarzModeCombo.SelectedIndex).ToString() + endLine +
 				"PK1: " + (brama.Przekaznik_1 + ",").PadRight(8, ' ') + " PK2: " +
@@ -258,8 +257,6 @@ namespace KonfiguratorKalendarza
 				"Liczba dni wolnych użytkownika: " + ileWlaczonychDniWolnychUzytkwonika.ToString().PadLeft(2, ' ') + 
 				",    Liczba dni ustawowo wolnych: " + ileWlaczonychDniUstawowychWolnych.ToString().PadLeft(2, ' ') +
 				string.Empty;
-
-			return description;
 		}
 
         private void WybraneUrzadzenie_TabControl_SelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -418,12 +415,12 @@ namespace KonfiguratorKalendarza
 						// cleared before ORing the new month in. The neighbour's nibble stays as
 						// it was.
 						urzadzenie.DniWolneUzytkownika[i / 2 + 14] &= 0x0F;
-						urzadzenie.DniWolneUzytkownika[i / 2 + 14] |= (byte) (((byte) (brama.DzienUzytkownika[i].Miesiac << 4)) & 0xF0);
+						urzadzenie.DniWolneUzytkownika[i / 2 + 14] |= (byte) ((brama.DzienUzytkownika[i].Miesiac << 4) & 0xF0);
 					}
 					else
 					{
 						urzadzenie.DniWolneUzytkownika[i / 2 + 14] &= 0xF0;
-						urzadzenie.DniWolneUzytkownika[i / 2 + 14] |= (byte) (((byte) brama.DzienUzytkownika[i].Miesiac) & 0x0F);
+						urzadzenie.DniWolneUzytkownika[i / 2 + 14] |= (byte) (brama.DzienUzytkownika[i].Miesiac & 0x0F);
 					}
 				}
 				else
@@ -486,7 +483,7 @@ namespace KonfiguratorKalendarza
                         urzadzenie.PlanAstro[12 * i + 2 * j] |= (byte)((brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced << 5) & 0xe0);
                         // 0x18 is hour 24 in the 5-bit hour field, the marker the read side treats
                         // as inactive.
-                        urzadzenie.PlanAstro[12 * i + 2 * j] |= ((byte)0x18);
+                        urzadzenie.PlanAstro[12 * i + 2 * j] |= 0x18;
                         urzadzenie.PlanAstro[12 * i + 2 * j + 1] = 0;
                         urzadzenie.PlanAstro[12 * i + 2 * j + 1] |= (byte)(brama.PlanAstro.dzien[i].zdarzenie[j].Tryb[brama.PlanAstro.dzien[i].zdarzenie[j].TrybSeleced].Minuta);
                         urzadzenie.PlanAstro[12 * i + 2 * j + 1] |= (byte)((brama.PlanAstro.dzien[i].zdarzenie[j].Akcja << 6) & 0xC0);
@@ -556,8 +553,7 @@ namespace KonfiguratorKalendarza
 			saveFileDialog.DefaultExt = "pdf"; 
             if (saveFileDialog.ShowDialog() == true)
             {
-				string path = saveFileDialog.FileName;	
-				DrukujKonfiguracjeDoPlikuPDF(path);
+				DrukujKonfiguracjeDoPlikuPDF(saveFileDialog.FileName);
             }
 		}
 

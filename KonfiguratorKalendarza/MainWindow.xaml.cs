@@ -550,11 +550,11 @@ namespace KonfiguratorKalendarza
 
             // Each search gets three random bytes as its transmission ID.
             Random rand = new Random();
-            byte[] buf = new byte[3];
-            rand.NextBytes(buf);
+            byte[] idTransmisji = new byte[3];
+            rand.NextBytes(idTransmisji);
 
             szukanieWToku = true;
-            poszukiwacz.IdTransmisji = buf;
+            poszukiwacz.IdTransmisji = idTransmisji;
             poszukiwacz.flagaStopu = false;
             // The search thread receives the same collection instance that is shown in the grid.
             poszukiwacz.znalezioneUrzadzenia = znalezioneUrzadzenia;
@@ -647,13 +647,11 @@ namespace KonfiguratorKalendarza
         private void wczytajKonfiguracjeKontroleraZPlikuButton_Click(object sender, RoutedEventArgs e)
         {
             var OFD = new Microsoft.Win32.OpenFileDialog();
-            string filename;
             if (OFD.ShowDialog() == true)
             {
-                filename = OFD.FileName;
                 // On a failed read the method returns before anything is shown, so the current
                 // view stays as it was.
-                if(!OdczytajKonfiguracje(filename))
+                if(!OdczytajKonfiguracje(OFD.FileName))
                 {
                     return;
                 }

@@ -90,10 +90,9 @@ namespace UrzadzenieHID
                 byte[] _buffer = new byte[buffer.Length + 1];
                 buffer.CopyTo(_buffer, 1);
                 _buffer[0] = 0; //place Report ID at first byte of the buffer
-                buffer = _buffer;
                 // Fails as false, not an exception, including when Connect has not opened a
                 // stream.
-                myDeviceStream.Write(buffer);
+                myDeviceStream.Write(_buffer);
             }
             catch
             {

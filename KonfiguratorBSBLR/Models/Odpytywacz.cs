@@ -70,7 +70,7 @@ namespace KonfiguratorBSBLR.Models
         public static RezultatFunkcji PobudzUrzadzenie(Urzadzenie urzadzenie)
         {
             RezultatFunkcji rezultat;
-            using HumanInterfaceDevice myDevice = new HumanInterfaceDevice(1240, 21931);
+            using HumanInterfaceDevice myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
                 if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.SUCCEED)

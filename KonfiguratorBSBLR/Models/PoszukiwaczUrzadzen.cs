@@ -54,7 +54,7 @@ namespace KonfiguratorBSBLR.Models
                 noweUrzadzenia.Clear();
             }
             FlagaZakonczeniaDzialaniaSafe = false;
-            myDevice = new HumanInterfaceDevice(1240, 21931);
+            myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
                 if (UstawieniaPuszki.ZmienRadio(myDevice, ObslugaPuszki.RejestryPuszki.Radio.WareMode) != RezultatFunkcji.SUCCEED)
@@ -260,15 +260,15 @@ namespace KonfiguratorBSBLR.Models
                 if (rezultat == RezultatFunkcji.SUCCEED)
                 {
                     // Keeps the ID the device reports, which may differ from the probed address.
-                    byte[] ControllerID = new byte[] { ID[0], ID[1], ID[2], ID[3] };
+                    byte[] idUrzadzenia = new byte[] { ID[0], ID[1], ID[2], ID[3] };
                     Thread.Sleep(10);
-                    byte[] Buffer = new byte[] { Urzadzenie.KlasaByte[0], Urzadzenie.KlasaByte[1], ID[0], ID[1], ID[2], ID[3] };
+                    byte[] adresNACK = new byte[] { Urzadzenie.KlasaByte[0], Urzadzenie.KlasaByte[1], ID[0], ID[1], ID[2], ID[3] };
                     // The NACK is addressed to the reported ID right after its answer.
-                    FunkcjePuszki.WyslijPakietNACK(myDevice, Buffer);
+                    FunkcjePuszki.WyslijPakietNACK(myDevice, adresNACK);
                     // noweUrzadzenia is read from other threads under the same lock.
                     lock (myLock)
                     {
-                        Urzadzenie device = new Urzadzenie(ControllerID, new byte[0]);
+                        Urzadzenie device = new Urzadzenie(idUrzadzenia, new byte[0]);
                         noweUrzadzenia.Add(device);
                     }
                     nowyNumerZnaleziony = true;

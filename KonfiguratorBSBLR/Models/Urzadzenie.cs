@@ -143,11 +143,10 @@ namespace KonfiguratorBSBLR.Models
             // analysis B, bits 1-0 strip analysis A. With the defaults (A=1, B=0, frequency=1,
             // both flags true) the byte is 0x80|0x40|0x10|0x00|0x01 = 0xD1. Values wider than
             // their field are masked, so a frequency of 5 is stored as 1.
-            byte[] buff= new byte[] {(byte)((((Convert.ToByte(SygnalizacjaUzyciaListwy)<<7)&0x80)|((Convert.ToByte(SygnalizacjaBledow)<<6)&0x40)
+            return new byte[] {(byte)((((Convert.ToByte(SygnalizacjaUzyciaListwy)<<7)&0x80)|((Convert.ToByte(SygnalizacjaBledow)<<6)&0x40)
                 | ((CzestotliwoscPracyUrzadzenia<<4)&0x30)
                 | ((AnalizaListwyB<<2)&0x0c)
                 | ((AnalizaListwyA)&0x03))) };
-            return buff;
         }
 
         /// <summary>
@@ -196,7 +195,6 @@ namespace KonfiguratorBSBLR.Models
 
         public RezultatFunkcji ZapiszNazwe(HumanInterfaceDevice myDevice)
         {
-            RezultatFunkcji rezultat = RezultatFunkcji.Sukces;
             // ASCII gives one byte a character, so a longer NazwaNowa is cut to its first
             // nazwaMaxLength characters. Shorter names are padded with spaces (0x20) up to exactly
             // 20 bytes.
@@ -209,12 +207,7 @@ namespace KonfiguratorBSBLR.Models
                 source[i] = 0x20;
             }
 
-            rezultat = FunkcjeUrzadzenia.Zapisz(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.NazwaASCII, source);
-            if (rezultat == RezultatFunkcji.Sukces)
-            {
-                return rezultat;
-            }
-            return rezultat;
+            return FunkcjeUrzadzenia.Zapisz(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.NazwaASCII, source);
         }
 
         public RezultatFunkcji WybudzUrzadzenie(HumanInterfaceDevice myDevice)
@@ -225,7 +218,7 @@ namespace KonfiguratorBSBLR.Models
 
             RezultatFunkcji rezultat = RezultatFunkcji.Sukces;
 
-            for (int ALL = 0; ALL < 3; ALL++)
+            for (int powtorzenie = 0; powtorzenie < 3; powtorzenie++)
             {
                 for (int rotacja = 0; rotacja < 3; rotacja++)
                 {
@@ -244,7 +237,7 @@ namespace KonfiguratorBSBLR.Models
             uint[] FrfFrequency = new uint[] { 869600000, 868900000, 868600000 };
             RezultatFunkcji rezultat = RezultatFunkcji.Sukces;
 
-            for (int ALL = 0; ALL < 3; ALL++)
+            for (int powtorzenie = 0; powtorzenie < 3; powtorzenie++)
             {
                 for (int rotacja = 0; rotacja < 3; rotacja++)
                 {
@@ -293,14 +286,13 @@ namespace KonfiguratorBSBLR.Models
         /// </summary>
         public Boolean SprawdzPin(HumanInterfaceDevice myDevice)
         {
-            RezultatFunkcji rezultat = RezultatFunkcji.Sukces;
             byte[] dane = new byte[2];
             dane[0] = (byte)((pin[0] & 0x0f) | ((pin[1] << 4) & 0xf0));
             dane[1] = (byte)((pin[2] & 0x0f) | ((pin[3] << 4) & 0xf0));
-            if ((rezultat = FunkcjeUrzadzenia.Zapisz(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.CheckPIN_Hi, dane)) == RezultatFunkcji.Sukces)
+            if (FunkcjeUrzadzenia.Zapisz(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.CheckPIN_Hi, dane) == RezultatFunkcji.Sukces)
             {
                 byte[] DataOut;
-                if ((rezultat = FunkcjeUrzadzenia.Odczytaj(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.ZablokownePinem, 1, out DataOut)) == RezultatFunkcji.Sukces)
+                if (FunkcjeUrzadzenia.Odczytaj(myDevice, KlasaByte, IdByte, (byte)adresyPamieci.ZablokownePinem, 1, out DataOut) == RezultatFunkcji.Sukces)
                 {
                     if (DataOut[0] == 0x00) return false;
                     return true;
@@ -414,60 +406,60 @@ namespace KonfiguratorBSBLR.Models
         /// </summary>
         public static UstawienieRejestru[] konfiguracjaRadiaSerwisowa = new UstawienieRejestru[]
         {
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OPMODE,Wartosc= (byte)0x01},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATEMSB,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATELSB,Wartosc = (byte)0x80},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVMSB,Wartosc = (byte)0x03},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVLSB,Wartosc = (byte)0x33},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMSB,Wartosc = (byte)0xD9},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMID,Wartosc = (byte)0x53},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFLSB,Wartosc = (byte)0x33},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACONFIG,Wartosc = (byte)0xFF},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PARAMP,Wartosc = (byte)0x19},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OCP,Wartosc = (byte)0x0b},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LNA,Wartosc = (byte)0x20},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXCONFIG,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICONFIG,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICOLLISION,Wartosc = (byte)0x0A},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSITHRESH,Wartosc = (byte)0x6C},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXBW,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCBW,Wartosc = (byte)0x0b},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKPEAK,Wartosc = (byte)0x28},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKFIX,Wartosc = (byte)0x0c},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKAVG,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCFEI,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEDETECT,Wartosc = (byte)0x40},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXDELAY,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OSC,Wartosc = (byte)0x05},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEMSB,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLELSB,Wartosc = (byte)0x03},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCCONFIG,Wartosc = (byte)0x93},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE1,Wartosc = (byte)0x33},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE2,Wartosc = (byte)0x81},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE3,Wartosc = (byte)0x7E},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE4,Wartosc = (byte)0x96},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE5,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE6,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE7,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE8,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG1,Wartosc = (byte)0xD0},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG2,Wartosc = (byte)0x40},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PAYLOADLENGTH,Wartosc = (byte)0x42},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_NODEADRS,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BROADCASTADRS,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FIFOTHRESH,Wartosc = (byte)0x8f},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMERRESOL,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER1COEF,Wartosc = (byte)0xF5},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER2COEF,Wartosc = (byte)0x20},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_IMAGECAL,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LOWBAT,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PADAC,Wartosc = (byte)0x87},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OPMODE,Wartosc= 0x01},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATEMSB,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATELSB,Wartosc = 0x80},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVMSB,Wartosc = 0x03},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVLSB,Wartosc = 0x33},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMSB,Wartosc = 0xD9},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMID,Wartosc = 0x53},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFLSB,Wartosc = 0x33},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACONFIG,Wartosc = 0xFF},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PARAMP,Wartosc = 0x19},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OCP,Wartosc = 0x0b},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LNA,Wartosc = 0x20},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXCONFIG,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICONFIG,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICOLLISION,Wartosc = 0x0A},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSITHRESH,Wartosc = 0x6C},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXBW,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCBW,Wartosc = 0x0b},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKPEAK,Wartosc = 0x28},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKFIX,Wartosc = 0x0c},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKAVG,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCFEI,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEDETECT,Wartosc = 0x40},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXDELAY,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OSC,Wartosc = 0x05},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEMSB,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLELSB,Wartosc = 0x03},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCCONFIG,Wartosc = 0x93},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE1,Wartosc = 0x33},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE2,Wartosc = 0x81},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE3,Wartosc = 0x7E},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE4,Wartosc = 0x96},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE5,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE6,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE7,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE8,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG1,Wartosc = 0xD0},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG2,Wartosc = 0x40},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PAYLOADLENGTH,Wartosc = 0x42},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_NODEADRS,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BROADCASTADRS,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FIFOTHRESH,Wartosc = 0x8f},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMERRESOL,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER1COEF,Wartosc = 0xF5},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER2COEF,Wartosc = 0x20},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_IMAGECAL,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LOWBAT,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PADAC,Wartosc = 0x87},
         };
 
         /// <summary>
@@ -476,60 +468,60 @@ namespace KonfiguratorBSBLR.Models
         /// </summary>
         public static UstawienieRejestru[] konfiguracjaRadiaNormalnaPracaUrzadzenia = new UstawienieRejestru[]
         {
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OPMODE,Wartosc= (byte)0x01},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATEMSB,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATELSB,Wartosc = (byte)0x80},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVMSB,Wartosc = (byte)0x13},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVLSB,Wartosc = (byte)0x33},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMSB,Wartosc = (byte)0xD9},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMID,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFLSB,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACONFIG,Wartosc = (byte)0xFF},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PARAMP,Wartosc = (byte)0x19},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OCP,Wartosc = (byte)0x0b},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LNA,Wartosc = (byte)0x20},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXCONFIG,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICONFIG,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICOLLISION,Wartosc = (byte)0x0A},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSITHRESH,Wartosc = (byte)0x6C},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXBW,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCBW,Wartosc = (byte)0x0b},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKPEAK,Wartosc = (byte)0x28},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKFIX,Wartosc = (byte)0x0c},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKAVG,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCFEI,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEDETECT,Wartosc = (byte)0x40},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXDELAY,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OSC,Wartosc = (byte)0x05},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEMSB,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLELSB,Wartosc = (byte)0x03},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCCONFIG,Wartosc = (byte)0x93},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE1,Wartosc = (byte)0x33},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE2,Wartosc = (byte)0x81},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE3,Wartosc = (byte)0x7E},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE4,Wartosc = (byte)0x96},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE5,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE6,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE7,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE8,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG1,Wartosc = (byte)0xD0},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG2,Wartosc = (byte)0x40},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PAYLOADLENGTH,Wartosc = (byte)0x42},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_NODEADRS,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BROADCASTADRS,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FIFOTHRESH,Wartosc = (byte)0x8f},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMERRESOL,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER1COEF,Wartosc = (byte)0xF5},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER2COEF,Wartosc = (byte)0x20},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_IMAGECAL,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LOWBAT,Wartosc = (byte)0x02},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING1,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING2,Wartosc = (byte)0x00},
-            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PADAC,Wartosc = (byte)0x87},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OPMODE,Wartosc= 0x01},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATEMSB,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BITRATELSB,Wartosc = 0x80},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVMSB,Wartosc = 0x13},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FDEVLSB,Wartosc = 0x33},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMSB,Wartosc = 0xD9},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFMID,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FRFLSB,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACONFIG,Wartosc = 0xFF},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PARAMP,Wartosc = 0x19},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OCP,Wartosc = 0x0b},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LNA,Wartosc = 0x20},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXCONFIG,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICONFIG,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSICOLLISION,Wartosc = 0x0A},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RSSITHRESH,Wartosc = 0x6C},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXBW,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCBW,Wartosc = 0x0b},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKPEAK,Wartosc = 0x28},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKFIX,Wartosc = 0x0c},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OOKAVG,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_AFCFEI,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEDETECT,Wartosc = 0x40},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXTIMEOUT2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_RXDELAY,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_OSC,Wartosc = 0x05},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLEMSB,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PREAMBLELSB,Wartosc = 0x03},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCCONFIG,Wartosc = 0x93},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE1,Wartosc = 0x33},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE2,Wartosc = 0x81},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE3,Wartosc = 0x7E},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE4,Wartosc = 0x96},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE5,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE6,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE7,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SYNCVALUE8,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG1,Wartosc = 0xD0},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PACKETCONFIG2,Wartosc = 0x40},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PAYLOADLENGTH,Wartosc = 0x42},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_NODEADRS,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_BROADCASTADRS,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_FIFOTHRESH,Wartosc = 0x8f},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_SEQCONFIG2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMERRESOL,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER1COEF,Wartosc = 0xF5},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_TIMER2COEF,Wartosc = 0x20},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_IMAGECAL,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_LOWBAT,Wartosc = 0x02},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING1,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_DIOMAPPING2,Wartosc = 0x00},
+            new UstawienieRejestru{Adres = RejestryRadia_FSK_OOK.REG_PADAC,Wartosc = 0x87},
         };
 
         #endregion

@@ -45,7 +45,7 @@ namespace KonfiguratorKalendarza.Models
             }
             FlagaZakonczeniaDzialaniaSafe = false;
 
-            myDevice = new HumanInterfaceDevice(1240, 21931);
+            myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
                 if (UstawieniaPuszki.ZmienRadio(myDevice, RejestryPuszki.Radio.RFIDle_WspofazaOdbioruCiagla) != RezultatFunkcji.Rezultat_Pozytywny)
@@ -260,8 +260,7 @@ namespace KonfiguratorKalendarza.Models
                     // noweUrzadzenia is filled under myLock. Readers on other threads should take
                     // the same lock before enumerating it.
                     lock (myLock) {
-                        Urzadzenie nowe_urzadzenie = new Urzadzenie(numer_seryjny, new byte[0]);
-                        noweUrzadzenia.Add(nowe_urzadzenie);
+                        noweUrzadzenia.Add(new Urzadzenie(numer_seryjny, new byte[0]));
                     }
                   // The result is true if at least one address answered during this pass.
                   rezultat=true;

@@ -237,7 +237,6 @@ namespace KonfiguratorKalendarza.Models
         /// </summary>
         public string GetShortDescription(bool newName)
         {
-            string opis;
             string enter = Environment.NewLine;
 
             string nazwa;
@@ -265,7 +264,7 @@ namespace KonfiguratorKalendarza.Models
 
             // The padding keeps the columns aligned in the device list. Only the first four
             // configuration bytes are shown, as relays PK1 to PK4.
-            opis = "Nazwa: " 
+            return "Nazwa: " 
                 + nazwa.PadRight(Urzadzenie.nazwaMaxLength, ' ') 
                 + ",\t\tTryb pracy: " + this.Tryb 
                 + enter + "PK1: " 
@@ -275,8 +274,6 @@ namespace KonfiguratorKalendarza.Models
                 + (Brama.GetStanPrzekaznikaFromInteger(this.KonfiguracjaOdbiornika[3]) + ",").PadRight(8, ' ')
                 + enter + "Liczba dni wolnych użytkownika: " + licznikDniWolnychUzytkownika.ToString().PadLeft(2 , ' ') 
                 + ",    Liczba dni ustawowo wolnych: " + licznikDniWolnychUstawowych.ToString().PadLeft(2, ' ') + string.Empty;
-
-            return opis;
         }
 
         #region functions
@@ -318,15 +315,15 @@ namespace KonfiguratorKalendarza.Models
             // The name is encoded as ASCII, so characters outside ASCII become '?'. NazwaNowa must
             // be at most nazwaMaxLength characters; a longer one makes CopyTo throw.
             this.nazwaByte = Encoding.ASCII.GetBytes(NazwaNowa);
-            byte[] nazwacmp = new byte[Urzadzenie.nazwaMaxLength];
-            nazwaByte.CopyTo(nazwacmp, 0);   //Kopiowanie do tablicy 20 bajtowej
+            byte[] nazwaDoZapisu = new byte[Urzadzenie.nazwaMaxLength];
+            nazwaByte.CopyTo(nazwaDoZapisu, 0);   //Kopiowanie do tablicy 20 bajtowej
 
             // The unused tail is filled with spaces. For example, "Hala" becomes 4 letters plus 16
             // spaces.
             for (int i = nazwaByte.Count(); i < nazwaMaxLength; i++)
-                nazwacmp[i] = (byte)' ';
+                nazwaDoZapisu[i] = (byte)' ';
 
-            return FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 1, nazwacmp);
+            return FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 1, nazwaDoZapisu);
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace KonfiguracjaKalendarza.Models
         public bool PobudzUrzadzenie(Urzadzenie urzadzenie)
         {
             //------------------session with USB device begin----------
-            using HumanInterfaceDevice usbDevice = new HumanInterfaceDevice(0x04D8, 0x55AB);
+            using HumanInterfaceDevice usbDevice = new HumanInterfaceDevice(KonfiguratorKalendarza.MainWindow.VendorID, KonfiguratorKalendarza.MainWindow.ProductID);
             if (usbDevice.Connect())
             {
                 //------------------setting interface ready for session----------

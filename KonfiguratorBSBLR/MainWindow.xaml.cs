@@ -274,7 +274,7 @@ namespace KonfiguratorBSBLR
         {
             // PobudzUrzadzenie opens its own connection and needs neither the PIN nor encryption.
             RezultatFunkcji rezultat = Odpytywacz.PobudzUrzadzenie(znalezioneUrzadzenia[Urzadzenie.SelectedIndex]);
-            if (rezultat != RezultatFunkcji.SUCCEED)
+            if (rezultat != RezultatFunkcji.Sukces)
                 PokazBlad(rezultat);
             else
                 infoLabel.Content = "komenda została wykonana pomyślnie";
@@ -302,19 +302,19 @@ namespace KonfiguratorBSBLR
                 if (!myDevice.Connect()) return PokazBlad(RezultatFunkcji.WSTEPNE_POLACZENIE_NIEPOPRAWNE);
                 // The previous session may have left the dongle encrypting (a strip that stopped
                 // answering, or a Reset), so every session starts in the clear.
-                if ((rezultat = UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
-                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
-                if ((rezultat = urzadzenie.WybudzUrzadzenie(myDevice)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
-                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
-                if ((rezultat = UstawieniaPuszki.ZmienTimeOut(myDevice, timeOut_ms)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
+                if ((rezultat = UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
+                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
+                if ((rezultat = urzadzenie.WybudzUrzadzenie(myDevice)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
+                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
+                if ((rezultat = UstawieniaPuszki.ZmienTimeOut(myDevice, timeOut_ms)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
 
                 //wlaczenie szyfrowania puszki
                 byte[] losowyCiag = new byte[4];
                 new Random().NextBytes(losowyCiag);
                 szyfrowanieWlaczane = true;
-                if ((rezultat = urzadzenie.WlaczSzyfrowanie(myDevice, losowyCiag)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
+                if ((rezultat = urzadzenie.WlaczSzyfrowanie(myDevice, losowyCiag)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
 
-                if ((rezultat = operacja(myDevice)) != RezultatFunkcji.SUCCEED) return PokazBlad(rezultat);
+                if ((rezultat = operacja(myDevice)) != RezultatFunkcji.Sukces) return PokazBlad(rezultat);
             }
             finally
             {

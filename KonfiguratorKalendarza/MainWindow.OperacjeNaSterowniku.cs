@@ -38,28 +38,28 @@ namespace KonfiguratorKalendarza
                 try
                 {
                     //ustawienie radia puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //wylaczenie szyfrowania puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedz
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
@@ -69,21 +69,21 @@ namespace KonfiguratorKalendarza
                     // wake-up timeout, and before the service radio registers. The device is only
                     // reached with the wake-up settings, and the later steps talk to it with the
                     // service settings.
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedź
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
@@ -97,21 +97,21 @@ namespace KonfiguratorKalendarza
                     // The four random bytes are passed to the device when encryption is switched
                     // on, so each session gets a fresh value and nothing from an earlier session
                     // is reused.
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //zapisanie nastaw urzadzenia
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].ZapiszNastawy(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].ZapiszNastawy(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
                     }
 
                     //zapisanie ustawien nazwy
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].ZapiszNazwe(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].ZapiszNazwe(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
@@ -120,7 +120,7 @@ namespace KonfiguratorKalendarza
                 finally
                 {
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
 
                     }
@@ -173,48 +173,48 @@ namespace KonfiguratorKalendarza
                 try
                 {
                     //ustawienie radia puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
                     }
 
                     //wylaczenie szyfrowania puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedz
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
                     }
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedź
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
@@ -225,13 +225,13 @@ namespace KonfiguratorKalendarza
                     byte[] losowyCiag = new byte[4];
                     random.NextBytes(losowyCiag);
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return;
                     }
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].SprawdzTrybKontrolera(ModulPuszkaHID, out trybkalendarza) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].SprawdzTrybKontrolera(ModulPuszkaHID, out trybkalendarza) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return;
@@ -240,7 +240,7 @@ namespace KonfiguratorKalendarza
                 finally
                 {
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                     }
@@ -285,48 +285,48 @@ namespace KonfiguratorKalendarza
                 try
                 {
                     //ustawienie radia puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedz
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedź
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
@@ -337,14 +337,14 @@ namespace KonfiguratorKalendarza
                     byte[] losowyCiag = new byte[4];
                     random.NextBytes(losowyCiag);
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //odczyt aktualnej daty i godziny z urzadzenia
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].OdczytajDateIStatusGPS(ModulPuszkaHID, out godzina, out minuta, out dzien, out miesiac, out rok, out statusGPS) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].OdczytajDateIStatusGPS(ModulPuszkaHID, out godzina, out minuta, out dzien, out miesiac, out rok, out statusGPS) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
@@ -353,7 +353,7 @@ namespace KonfiguratorKalendarza
                 finally
                 {
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
 
                     }
@@ -383,43 +383,43 @@ namespace KonfiguratorKalendarza
                 try
                 {
                     //ustawienie radia puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
                     //wylaczenie szyfrowania puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedz
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedź
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
@@ -429,7 +429,7 @@ namespace KonfiguratorKalendarza
                     byte[] losowyCiag = new byte[4];
                     random.NextBytes(losowyCiag);
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         return RezultatSprawdzeniaPINu.BladKonfiguracji;
                     }
@@ -437,9 +437,9 @@ namespace KonfiguratorKalendarza
                     // The PIN is stored on the device object before SprawdzPin2, which sends
                     // whatever pin holds at that moment.
                     znalezioneUrzadzenia[Urzadzenie.SelectedIndex].pin = pin;
-                    // Any result other than Poprawnie is treated as a wrong PIN, including a
+                    // Any result other than Sukces is treated as a wrong PIN, including a
                     // missing reply.
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].SprawdzPin2(ModulPuszkaHID) == WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].SprawdzPin2(ModulPuszkaHID) == WspolneKlasy.RezultatFunkcji.Sukces)
                         return RezultatSprawdzeniaPINu.Poprawny;
                     else
                         return RezultatSprawdzeniaPINu.Niepoprawny;
@@ -447,7 +447,7 @@ namespace KonfiguratorKalendarza
                 finally
                 {
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
 
                     }
@@ -501,48 +501,48 @@ namespace KonfiguratorKalendarza
                 try
                 {
                     //ustawienie radia puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienRadio(ModulPuszkaHID, ObslugaPuszki.RejestryPuszki.Radio.ISM_taktowanie) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //wylaczenie szyfrowania puszki
-                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.WylaczSzyfrowanieTransmisji(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, ObslugaPuszki.UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedz
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.SearchingTimeOutWybudzanie_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo();
                         return false;
                     }
 
                     //ustawienie rejestrow radia
-                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.FunkcjePuszki.UstawRejestryRadia(ModulPuszkaHID, Urzadzenie.konfiguracjaRadiaSerwisowa) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //ustawienie timeout'u czekania na odpowiedź
-                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (ObslugaPuszki.UstawieniaPuszki.ZmienTimeOut(ModulPuszkaHID, Urzadzenie.ReadingTimeOut_ms) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
@@ -553,14 +553,14 @@ namespace KonfiguratorKalendarza
                     byte[] losowyCiag = new byte[4];
                     random.NextBytes(losowyCiag);
 
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(ModulPuszkaHID, losowyCiag) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                         return false;
                     }
 
                     //zapisanie nowego pinu urzadzenia
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].UstawzPin(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].UstawzPin(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
                         return false;
@@ -569,7 +569,7 @@ namespace KonfiguratorKalendarza
                 finally
                 {
                     //wylaczenie szyfrowania puszki
-                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Poprawnie)
+                    if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(ModulPuszkaHID) != WspolneKlasy.RezultatFunkcji.Sukces)
                     {
                         Error_BladKonfiguracjiPuszki();
                     }

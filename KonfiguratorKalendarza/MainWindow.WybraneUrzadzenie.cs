@@ -616,45 +616,45 @@ namespace KonfiguratorKalendarza
 			try
 			{
 
-                if (UstawieniaPuszki.ZmienRadio(HIDdevice, RejestryPuszki.Radio.def) != RezultatFunkcji.Success)
+                if (UstawieniaPuszki.ZmienRadio(HIDdevice, RejestryPuszki.Radio.def) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
 				}
 
 				// wyslanie polecenia wylaczenia szyfrowania
-				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(HIDdevice) != RezultatFunkcji.Success)
+				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(HIDdevice) != RezultatFunkcji.Sukces)
                 {
 					Error_UrzadzenieNieOdpowiedzialo_DostepNaHaslo();
 					return;         
                 }
 
-                if (FunkcjePuszki.UstawRejestryRadia(HIDdevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Success)
+                if (FunkcjePuszki.UstawRejestryRadia(HIDdevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
 				}
 
-				if (UstawieniaPuszki.ZmienTimeOut(HIDdevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Success)
+				if (UstawieniaPuszki.ZmienTimeOut(HIDdevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
 				}
 
 				// wyslanie sekwencji wybudzania
-				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(HIDdevice) != RezultatFunkcji.Success)
+				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WybudzUrzadzenie(HIDdevice) != RezultatFunkcji.Sukces)
 				{
 					Error_UrzadzenieNieOdpowiedzialo();
 					return;
 				}
 
-				if (FunkcjePuszki.UstawRejestryRadia(HIDdevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Success)
+				if (FunkcjePuszki.UstawRejestryRadia(HIDdevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
 				}
 
-				if (UstawieniaPuszki.ZmienTimeOut(HIDdevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Success)
+				if (UstawieniaPuszki.ZmienTimeOut(HIDdevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
@@ -666,14 +666,14 @@ namespace KonfiguratorKalendarza
 					random.GetBytes(haselko);
 
 				// wyslanie polecenia wlaczenia szyfrowania
-				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(HIDdevice, haselko) != RezultatFunkcji.Success)
+				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WlaczSzyfrowanie(HIDdevice, haselko) != RezultatFunkcji.Sukces)
 				{
 					Error_BladKonfiguracjiPuszki();
 					return;
 				}
 
 				// wyslanie polecenia zapisu pilota
-				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WgrajPilota(HIDdevice) != RezultatFunkcji.Success)
+				if (znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WgrajPilota(HIDdevice) != RezultatFunkcji.Sukces)
 				{
 					Error_UrzadzenieNieOdpowiedzialo();
 					return;

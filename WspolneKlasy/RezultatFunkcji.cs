@@ -2,22 +2,15 @@ namespace WspolneKlasy
 {
     /// <summary>
     /// Rezultat funkcji obslugi puszki i urzadzen, wspolny dla wszystkich czesci programu.
-    /// Sukces ma kilka nazw uzywanych przez rozne czesci programu; wszystkie sa ta sama wartoscia.
     /// </summary>
     public enum RezultatFunkcji
     {
         Sukces = 0,
-        Ok = Sukces,
-        SUCCEED = Sukces,
-        Poprawnie = Sukces,
-        Rezultat_Pozytywny = Sukces,
-        Success = Sukces,
 
         /// <summary>
         /// Urzadzenie odrzucilo PIN.
         /// </summary>
         ZlyPIN,
-        WrongPin = ZlyPIN,
 
         /// <summary>
         /// Nie udalo sie polaczyc z puszka.

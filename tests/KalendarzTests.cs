@@ -119,8 +119,8 @@ namespace Testy
         {
             Urzadzenie zly = Sterownik("4321");
             zly.PlanGodzinowy[0] = 0x55;
-            Assert.Equal(RezultatFunkcji.WrongPin, Operacja(zly, zly.SprawdzPin2));
-            Assert.Equal(RezultatFunkcji.WrongPin, Operacja(zly, zly.ZapiszNastawy));
+            Assert.Equal(RezultatFunkcji.ZlyPIN, Operacja(zly, zly.SprawdzPin2));
+            Assert.Equal(RezultatFunkcji.ZlyPIN, Operacja(zly, zly.ZapiszNastawy));
 
             Urzadzenie odczytany = Sterownik("1234");
             Assert.Equal(RezultatFunkcji.Sukces, Operacja(odczytany, odczytany.OdczytajNastawy));
@@ -137,7 +137,7 @@ namespace Testy
             Urzadzenie nowy = Sterownik("9876");
             Urzadzenie stary = Sterownik("1234");
             Assert.Equal(RezultatFunkcji.Sukces, Operacja(nowy, nowy.SprawdzPin2));
-            Assert.Equal(RezultatFunkcji.WrongPin, Operacja(stary, stary.SprawdzPin2));
+            Assert.Equal(RezultatFunkcji.ZlyPIN, Operacja(stary, stary.SprawdzPin2));
         }
 
         [Fact]

@@ -73,24 +73,24 @@ namespace KonfiguratorBSBLR.Models
             using HumanInterfaceDevice myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
-                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.SUCCEED)
+                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia)) != RezultatFunkcji.Sukces)
                 {
                     return rezultat;
                 }
 
 
-                if ((rezultat = urzadzenie.WybudzUrzadzenie(myDevice)) != RezultatFunkcji.SUCCEED)
+                if ((rezultat = urzadzenie.WybudzUrzadzenie(myDevice)) != RezultatFunkcji.Sukces)
                 {
                     return rezultat;
                 }
                 
 
-                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa)) != RezultatFunkcji.SUCCEED)
+                if ((rezultat = FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa)) != RezultatFunkcji.Sukces)
                 {
                     return rezultat;
                 }
 
-                if((rezultat = urzadzenie.OdezwijSie(myDevice)) != RezultatFunkcji.SUCCEED)
+                if((rezultat = urzadzenie.OdezwijSie(myDevice)) != RezultatFunkcji.Sukces)
                 {
                     return rezultat;
                 }
@@ -99,7 +99,7 @@ namespace KonfiguratorBSBLR.Models
             {
                 return RezultatFunkcji.WSTEPNE_POLACZENIE_NIEPOPRAWNE;
             }
-            return RezultatFunkcji.SUCCEED;
+            return RezultatFunkcji.Sukces;
         }
         #endregion
         #endregion

@@ -57,17 +57,17 @@ namespace KonfiguratorBSBLR.Models
             myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
-                if (UstawieniaPuszki.ZmienRadio(myDevice, ObslugaPuszki.RejestryPuszki.Radio.WareMode) != RezultatFunkcji.SUCCEED)
+                if (UstawieniaPuszki.ZmienRadio(myDevice, ObslugaPuszki.RejestryPuszki.Radio.WareMode) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
                 }
-                if (FunkcjePuszki.ResetujRadio(myDevice) != RezultatFunkcji.SUCCEED)
+                if (FunkcjePuszki.ResetujRadio(myDevice) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
                 }
-                if (UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice) != RezultatFunkcji.SUCCEED)
+                if (UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
@@ -86,29 +86,29 @@ namespace KonfiguratorBSBLR.Models
                         itteration++;
                         // Devices are woken using the normal-operation radio settings, then the
                         // radio switches to the service settings for probing.
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia) != RezultatFunkcji.SUCCEED)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[nrMocy]) != RezultatFunkcji.SUCCEED)
+                        if (UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[nrMocy]) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (Urzadzenie.WybudzWszystkieUrzadzenia(myDevice) != RezultatFunkcji.SUCCEED)
+                        if (Urzadzenie.WybudzWszystkieUrzadzenia(myDevice) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.SUCCEED)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
                         // Probing uses the shorter search timeout; name reading below switches to
                         // ReadingTimeout_ms.
-                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOut_ms) != RezultatFunkcji.SUCCEED)
+                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOut_ms) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
@@ -152,22 +152,22 @@ namespace KonfiguratorBSBLR.Models
                     // Virtual entries have no radio counterpart to wake or query.
                     if (!znalezioneUrzadzenia[i].I_am_virtual)
                     {
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia) != RezultatFunkcji.SUCCEED)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaNormalnaPracaUrzadzenia) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (znalezioneUrzadzenia[i].WybudzUrzadzenie(myDevice) != RezultatFunkcji.SUCCEED)
+                        if (znalezioneUrzadzenia[i].WybudzUrzadzenie(myDevice) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.SUCCEED)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.SUCCEED)
+                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
@@ -257,7 +257,7 @@ namespace KonfiguratorBSBLR.Models
 
                 RezultatFunkcji rezultat = FunkcjeUrzadzenia.PrzedstawSie(myDevice, Urzadzenie.KlasaByte, new byte[] { IdTransmisji[0], IdTransmisji[1], IdTransmisji[2], (byte)ostatniBajt }, out ID);
 
-                if (rezultat == RezultatFunkcji.SUCCEED)
+                if (rezultat == RezultatFunkcji.Sukces)
                 {
                     // Keeps the ID the device reports, which may differ from the probed address.
                     byte[] idUrzadzenia = new byte[] { ID[0], ID[1], ID[2], ID[3] };

@@ -48,18 +48,18 @@ namespace KonfiguratorKalendarza.Models
             myDevice = new HumanInterfaceDevice(MainWindow.VendorID, MainWindow.ProductID);
             if (myDevice.Connect())
             {
-                if (UstawieniaPuszki.ZmienRadio(myDevice, RejestryPuszki.Radio.RFIDle_WspofazaOdbioruCiagla) != RezultatFunkcji.Rezultat_Pozytywny)
+                if (UstawieniaPuszki.ZmienRadio(myDevice, RejestryPuszki.Radio.RFIDle_WspofazaOdbioruCiagla) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
                 }
                 
-                if (FunkcjePuszki.ResetujRadio(myDevice) != RezultatFunkcji.Rezultat_Pozytywny)
+                if (FunkcjePuszki.ResetujRadio(myDevice) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
                 }
-                if (UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice) != RezultatFunkcji.Rezultat_Pozytywny)
+                if (UstawieniaPuszki.WylaczSzyfrowanieTransmisji(myDevice) != RezultatFunkcji.Sukces)
                 {
                     ErrorHandler();
                     return;
@@ -77,32 +77,32 @@ namespace KonfiguratorKalendarza.Models
                         // Order matters in each round. Packet-send registers, power and wake
                         // timeout are set before the wake. The service radio configuration and
                         // answer timeout are set before the poll.
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[i]) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[i]) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (Urzadzenie.WybudzWszystkieUrzadzenia(myDevice) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (Urzadzenie.WybudzWszystkieUrzadzenia(myDevice) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
                         }
-                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOutAnswer_ms) != RezultatFunkcji.Rezultat_Pozytywny)
+                        if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.SearchingTimeOutAnswer_ms) != RezultatFunkcji.Sukces)
                         {
                             ErrorHandler();
                             return;
@@ -146,23 +146,23 @@ namespace KonfiguratorKalendarza.Models
                     // Only physical devices are woken and have their names read. Virtual entries
                     // are skipped.
                     if (znalezioneUrzadzenia[i].I_am_virtual) continue;
-                    if (FunkcjePuszki.UstawRejestryRadia(myDevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Rezultat_Pozytywny)
+                    if (FunkcjePuszki.UstawRejestryRadia(myDevice, UstawieniaHCS.RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
                     }
                     // Naming always uses the last power in the list, which here is the highest.
-                    if(UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[OutputPowerCount - 1]) != RezultatFunkcji.Rezultat_Pozytywny)
+                    if(UstawieniaRadia.UstawNowaMocNadawania(myDevice, OutputPower[OutputPowerCount - 1]) != RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
                     }
-                    if (UstawieniaPuszki.ZmienTimeOut(myDevice,Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Rezultat_Pozytywny)
+                    if (UstawieniaPuszki.ZmienTimeOut(myDevice,Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
                     }
-                    if(znalezioneUrzadzenia[i].WybudzUrzadzenie(myDevice)!=RezultatFunkcji.Rezultat_Pozytywny)
+                    if(znalezioneUrzadzenia[i].WybudzUrzadzenie(myDevice)!=RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
@@ -170,12 +170,12 @@ namespace KonfiguratorKalendarza.Models
 
                     // Switches back to the service configuration with the reading timeout before
                     // the name is read.
-                    if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Rezultat_Pozytywny)
+                    if (FunkcjePuszki.UstawRejestryRadia(myDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
                     }
-                    if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Rezultat_Pozytywny)
+                    if (UstawieniaPuszki.ZmienTimeOut(myDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Sukces)
                     {
                         ErrorHandler();
                         return;
@@ -234,7 +234,7 @@ namespace KonfiguratorKalendarza.Models
                 // Each address is the first three IdTransmisji bytes plus i, so IdTransmisji must
                 // hold at least three bytes. Scanning 0 to 255 covers every value of the last
                 // byte.
-                if(FunkcjeUrzadzenia.PrzedstawSie(myDevice,Urzadzenie.KlasaByte, new byte[] { IdTransmisji[0],IdTransmisji[1],IdTransmisji[2],(byte)i},out numer_identyfikacyjny) == RezultatFunkcji.Rezultat_Pozytywny)
+                if(FunkcjeUrzadzenia.PrzedstawSie(myDevice,Urzadzenie.KlasaByte, new byte[] { IdTransmisji[0],IdTransmisji[1],IdTransmisji[2],(byte)i},out numer_identyfikacyjny) == RezultatFunkcji.Sukces)
                 {
                     // The first four bytes of the reply are taken as the serial number, so the
                     // reply must be at least four bytes long.

@@ -401,7 +401,7 @@ namespace KonfiguratorKalendarza.Models
                 if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x00, 1, out odebranyPin)) == RezultatFunkcji.Sukces)
                 {
                     if (odebranyPin[0] == 0x00)
-                        return RezultatFunkcji.WrongPin;
+                        return RezultatFunkcji.ZlyPIN;
                     else
                         return RezultatFunkcji.Sukces;
                 }
@@ -420,7 +420,7 @@ namespace KonfiguratorKalendarza.Models
         {
             RezultatFunkcji odpowiedz = RezultatFunkcji.Sukces;
             // Same packing and verdict as SprawdzPin2. Any transport failure is reported here as
-            // false too, so callers see it as WrongPin.
+            // false too, so callers see it as ZlyPIN.
             byte[] pinZakodowany = { (byte)((this.pin[0] & 0x0F) | ((this.pin[1] << 4) & 0xF0)), (byte)((this.pin[2] & 0x0F) | ((this.pin[3] << 4) & 0xF0)) };
             if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x15, pinZakodowany)) == RezultatFunkcji.Sukces)
             {
@@ -449,7 +449,7 @@ namespace KonfiguratorKalendarza.Models
             // replaced only after the device confirms the write, so later calls send whichever PIN
             // the device now holds.
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             RezultatFunkcji odpowiedz;
             // The new PIN uses the same nibble packing as the check, but goes to 0x31 instead of
             // 0x15.
@@ -471,9 +471,9 @@ namespace KonfiguratorKalendarza.Models
         public RezultatFunkcji ZapiszNastawy(HumanInterfaceDevice myDevice)
         {
             // Every configuration call starts by sending the PIN. A false result, including one
-            // caused by a failed transfer, stops the call with WrongPin.
+            // caused by a failed transfer, stops the call with ZlyPIN.
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             RezultatFunkcji odpowiedz;
             // Only the plan for the current mode is sent. Both plans use the same area starting at
             // 0x33, so the last one written is the one the device keeps.
@@ -559,7 +559,7 @@ namespace KonfiguratorKalendarza.Models
             byte[] bufor = new byte[1];
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
 
             else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
@@ -651,7 +651,7 @@ namespace KonfiguratorKalendarza.Models
             trybPracy = TrybKalendarza.Astro;
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
@@ -683,7 +683,7 @@ namespace KonfiguratorKalendarza.Models
             RezultatFunkcji odpowiedz;
             byte[] bufor = new byte[1];
 
-            // All outputs are zeroed first, so callers get defined values even on WrongPin or a
+            // All outputs are zeroed first, so callers get defined values even on ZlyPIN or a
             // read error.
             godzina = 0;
             minuta = 0;
@@ -693,7 +693,7 @@ namespace KonfiguratorKalendarza.Models
             statusGPS = false;
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x117, 6, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
@@ -721,7 +721,7 @@ namespace KonfiguratorKalendarza.Models
             liczbaPilotow = 0;
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x30, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
@@ -743,7 +743,7 @@ namespace KonfiguratorKalendarza.Models
             byte[] bufor = { 0x01 };
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             
@@ -760,7 +760,7 @@ namespace KonfiguratorKalendarza.Models
             byte[] bufor = { 0x02 };
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
 
@@ -777,7 +777,7 @@ namespace KonfiguratorKalendarza.Models
             byte[] bufor = { 0x04 };
 
             if (!this.SprawdzPin(myDevice))
-                return RezultatFunkcji.WrongPin;
+                return RezultatFunkcji.ZlyPIN;
             else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
 

@@ -61,13 +61,13 @@ namespace KonfiguracjaKalendarza.Models
             {
                 //------------------setting interface ready for session----------
 
-                if (ZmienRadio(usbDevice, Radio.Czuwanie) != RezultatFunkcji.Ok) return false;
-                if (FunkcjePuszki.UstawRejestryRadia(usbDevice, RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Ok) return false;
-                if (ZmienTimeOut(usbDevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Ok) return false;
-                if (urzadzenie.WybudzUrzadzenie(usbDevice) != RezultatFunkcji.Ok) return false;
-                if (FunkcjePuszki.UstawRejestryRadia(usbDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Ok) return false;
-                if (ZmienTimeOut(usbDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Ok) return false;
-                if (urzadzenie.OdezwijSie(usbDevice) != RezultatFunkcji.Ok) return false;
+                if (ZmienRadio(usbDevice, Radio.Czuwanie) != RezultatFunkcji.Sukces) return false;
+                if (FunkcjePuszki.UstawRejestryRadia(usbDevice, RejestryRadiaWysylanieJakoPakiet) != RezultatFunkcji.Sukces) return false;
+                if (ZmienTimeOut(usbDevice, Urzadzenie.SearchingTimeOutWybudzanie_ms) != RezultatFunkcji.Sukces) return false;
+                if (urzadzenie.WybudzUrzadzenie(usbDevice) != RezultatFunkcji.Sukces) return false;
+                if (FunkcjePuszki.UstawRejestryRadia(usbDevice, Urzadzenie.konfiguracjaRadiaSerwisowa) != RezultatFunkcji.Sukces) return false;
+                if (ZmienTimeOut(usbDevice, Urzadzenie.ReadingTimeOut_ms) != RezultatFunkcji.Sukces) return false;
+                if (urzadzenie.OdezwijSie(usbDevice) != RezultatFunkcji.Sukces) return false;
             }
             else return false;
             return true;

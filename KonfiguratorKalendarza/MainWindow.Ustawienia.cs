@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Diagnostics;
 using System.Windows.Threading;
-using System.Windows.Input;
 
 namespace KonfiguratorKalendarza
 {

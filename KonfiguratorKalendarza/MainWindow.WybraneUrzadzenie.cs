@@ -685,8 +685,8 @@ namespace KonfiguratorKalendarza
 				znalezioneUrzadzenia[Urzadzenie.SelectedIndex].WylaczSzyfrowanie(HIDdevice);
 			}
 
-			// This and Success() also run after an early return inside the try, because return
-			// leaves the method only after finally. Here that means neither runs on failure.
+			// This and Success() run only when every step succeeded: an early return inside the
+			// try leaves the method right after finally.
 			myMessageBox_Show("Wciśnij dowolny klawisz pilota, którego chcesz zarejestrować w kontrolerze.", "Rejestracja pilota");
 
 			Success();

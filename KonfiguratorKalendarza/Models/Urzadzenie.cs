@@ -286,7 +286,7 @@ namespace KonfiguratorKalendarza.Models
         {
             byte[] nazwa;
             // The name is read from address 1 and is up to nazwaMaxLength bytes long.
-            RezultatFunkcji odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 1, Urzadzenie.nazwaMaxLength, out nazwa);
+            RezultatFunkcji odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.NazwaASCII_0, Urzadzenie.nazwaMaxLength, out nazwa);
 
             if (odpowiedz == RezultatFunkcji.Sukces)
             {
@@ -323,7 +323,7 @@ namespace KonfiguratorKalendarza.Models
             for (int i = nazwaByte.Count(); i < nazwaMaxLength; i++)
                 nazwaDoZapisu[i] = (byte)' ';
 
-            return FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 1, nazwaDoZapisu);
+            return FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.NazwaASCII_0, nazwaDoZapisu);
         }
 
         /// <summary>
@@ -393,12 +393,12 @@ namespace KonfiguratorKalendarza.Models
             // pair in the low nibble. Only the low 4 bits of each digit count. For example, digits
             // 1,2,3,4 become 0x21, 0x43.
             byte[] pinZakodowany = { (byte)((this.pin[0] & 0x0F) | ((this.pin[1] << 4) & 0xF0)), (byte)((this.pin[2] & 0x0F) | ((this.pin[3] << 4) & 0xF0)) };
-            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x15, pinZakodowany)) == RezultatFunkcji.Sukces)
+            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.CheckPIN_LSB, pinZakodowany)) == RezultatFunkcji.Sukces)
             {
                 byte[] odebranyPin;
                 // After the PIN is written to 0x15, reading one byte at address 0 gives the
                 // verdict: 0x00 means rejected, anything else means accepted.
-                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x00, 1, out odebranyPin)) == RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DostepZablokowanyPinem, 1, out odebranyPin)) == RezultatFunkcji.Sukces)
                 {
                     if (odebranyPin[0] == 0x00)
                         return RezultatFunkcji.ZlyPIN;
@@ -422,10 +422,10 @@ namespace KonfiguratorKalendarza.Models
             // Same packing and verdict as SprawdzPin2. Any transport failure is reported here as
             // false too, so callers see it as ZlyPIN.
             byte[] pinZakodowany = { (byte)((this.pin[0] & 0x0F) | ((this.pin[1] << 4) & 0xF0)), (byte)((this.pin[2] & 0x0F) | ((this.pin[3] << 4) & 0xF0)) };
-            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x15, pinZakodowany)) == RezultatFunkcji.Sukces)
+            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.CheckPIN_LSB, pinZakodowany)) == RezultatFunkcji.Sukces)
             {
                 byte[] odebranyPin;
-                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x00, 1, out odebranyPin)) == RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DostepZablokowanyPinem, 1, out odebranyPin)) == RezultatFunkcji.Sukces)
                 {
                     if (odebranyPin[0] == 0x00)
                         return false;
@@ -454,7 +454,7 @@ namespace KonfiguratorKalendarza.Models
             // The new PIN uses the same nibble packing as the check, but goes to 0x31 instead of
             // 0x15.
             byte[] pinZakodowany = { (byte)((this.nowyPin[0] & 0x0F) | ((this.nowyPin[1] << 4) & 0xF0)), (byte)((this.nowyPin[2] & 0x0F) | ((this.nowyPin[3] << 4) & 0xF0)) };
-            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x31, pinZakodowany)) == RezultatFunkcji.Sukces)
+            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.SetPIN_LSB, pinZakodowany)) == RezultatFunkcji.Sukces)
             {
                 for (int i = 0; i < 4; i++)       //Zapis do obecnej wartości
                     this.pin[i] = this.nowyPin[i];
@@ -486,12 +486,12 @@ namespace KonfiguratorKalendarza.Models
                     // The hourly plan goes out as 8 blocks of 24 bytes, one block per row of
                     // PlanGodzinowy. Block i starts at 0x33 + i*24, so the last block starts at
                     // 0x33 + 168 = 0xDB.
-                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x33 + i * 24, bufor)) != RezultatFunkcji.Sukces)
+                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstro + i * 24, bufor)) != RezultatFunkcji.Sukces)
                         return odpowiedz;
                 }
                 // The mode byte is written after the plan: 0x00 selects hourly, and the astro
                 // branch writes 0x01. If a plan block fails, the mode is left unchanged.
-                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, new byte[1] { 0x00 })) != RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstroFlag, new byte[1] { 0x00 })) != RezultatFunkcji.Sukces)
                     return odpowiedz;
             }
             else
@@ -502,18 +502,18 @@ namespace KonfiguratorKalendarza.Models
                     Array.Copy(this.PlanAstro, (i * 24), bufor, 0, 24);
                     // The astronomical plan goes out as 4 blocks of 24 bytes, which together cover
                     // all 96 bytes of PlanAstro.
-                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x33 + i * 24, bufor)) != RezultatFunkcji.Sukces)
+                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstro + i * 24, bufor)) != RezultatFunkcji.Sukces)
                         return odpowiedz;
                 }
-                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, new byte[1] { 0x01 })) != RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstroFlag, new byte[1] { 0x01 })) != RezultatFunkcji.Sukces)
                     return odpowiedz;
             }
            
             // Statutory holidays go to 0x10F and user holidays to 0xF3. The first failure stops
             // the sequence, and nothing after it is sent.
-            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x10F, this.DniWolneUstawowo)) != RezultatFunkcji.Sukces)
+            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DzienWolnyUstawowo_LSB, this.DniWolneUstawowo)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0xF3, this.DniWolneUzytkownika)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DzienWolnyUzytkownika_0_LSB, this.DniWolneUzytkownika)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
             {
@@ -522,7 +522,7 @@ namespace KonfiguratorKalendarza.Models
                 // or failed.
                 for (int i = 0; i < 4; i++)
                     this.KonfiguracjaOdbiornika[i]++;                       //Zwiekszamy wszystkie konfiguracje przekaznikow o 1, bo nie identyfikujemy stanu 0 (beznapieciowy), tylko dzięki temu wszystkie dziala
-                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x111, KonfiguracjaOdbiornika)) != RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.KonfiguracjaPrzekaznika_1, KonfiguracjaOdbiornika)) != RezultatFunkcji.Sukces)
                 {
                     for (int i = 0; i < 4; i++)
                         this.KonfiguracjaOdbiornika[i]--;
@@ -541,7 +541,7 @@ namespace KonfiguratorKalendarza.Models
                     this.AktualnaDataIGodzina[3] = (byte)DateTime.Now.Month;
                     this.AktualnaDataIGodzina[4] = (byte)(DateTime.Now.Year - 2000);
 
-                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x117, this.AktualnaDataIGodzina)) != RezultatFunkcji.Sukces)
+                    if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.AktualnaGodzina, this.AktualnaDataIGodzina)) != RezultatFunkcji.Sukces)
                         return odpowiedz;
 
                     return RezultatFunkcji.Sukces;
@@ -561,7 +561,7 @@ namespace KonfiguratorKalendarza.Models
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
 
-            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, 1, out bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstroFlag, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
             {
@@ -578,7 +578,7 @@ namespace KonfiguratorKalendarza.Models
                     for (int i = 0; i < 8; i++)
                     {
                         //Plany odczytywane są po 24 bajty
-                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x33 + (i * 24), 24, out bufor)) != RezultatFunkcji.Sukces)
+                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstro + (i * 24), 24, out bufor)) != RezultatFunkcji.Sukces)
                             return odpowiedz;
                         // Each 24-byte block lands at the same offset it was read from, mirroring
                         // the write layout in ZapiszNastawy.
@@ -589,13 +589,13 @@ namespace KonfiguratorKalendarza.Models
                 {
                     for (int i = 0; i < 4; i++)
                     {
-                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x33 + (i * 24), 24, out bufor)) != RezultatFunkcji.Sukces)
+                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstro + (i * 24), 24, out bufor)) != RezultatFunkcji.Sukces)
                             return odpowiedz;
                         Array.Copy(bufor, 0, this.PlanAstro, (i * 24), 24);
                     }
                 }
 
-                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x10F, 2, out bufor)) != RezultatFunkcji.Sukces)
+                if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DzienWolnyUstawowo_LSB, 2, out bufor)) != RezultatFunkcji.Sukces)
                     return odpowiedz;
                 else
                 {
@@ -604,13 +604,13 @@ namespace KonfiguratorKalendarza.Models
                     // constructor.
                     this.DniWolneUstawowo = bufor;  //2 bajty
 
-                    if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0xF3, 28, out bufor)) != RezultatFunkcji.Sukces)
+                    if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DzienWolnyUzytkownika_0_LSB, 28, out bufor)) != RezultatFunkcji.Sukces)
                         return odpowiedz;
                     else
                     {
                         this.DniWolneUzytkownika = bufor;   //28 bajtów
 
-                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x111, 6, out bufor)) != RezultatFunkcji.Sukces)
+                        if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.KonfiguracjaPrzekaznika_1, 6, out bufor)) != RezultatFunkcji.Sukces)
                             return odpowiedz;
                         else
                         {
@@ -625,7 +625,7 @@ namespace KonfiguratorKalendarza.Models
 
                             // The GPS coordinates are read last, so a failure here leaves every
                             // earlier field already updated.
-                            if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x11C, 4, out bufor)) != RezultatFunkcji.Sukces)
+                            if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.DlugoscGeograficzna_Stopnie, 4, out bufor)) != RezultatFunkcji.Sukces)
                                 return odpowiedz;
                             else
                             {
@@ -652,7 +652,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x120, 1, out bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.PlanGodzAstroFlag, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
             {
@@ -694,7 +694,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x117, 6, out bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.AktualnaGodzina, 6, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
             {
@@ -722,7 +722,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x30, 1, out bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Odczytaj(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.LiczbaZarejestrowanychPilotow, 1, out bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
             {
@@ -744,7 +744,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.RejestrKontroliPilotow, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             
             return RezultatFunkcji.Sukces;
@@ -761,7 +761,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.RejestrKontroliPilotow, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
 
             return RezultatFunkcji.Sukces;
@@ -778,7 +778,7 @@ namespace KonfiguratorKalendarza.Models
 
             if (!this.SprawdzPin(myDevice))
                 return RezultatFunkcji.ZlyPIN;
-            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x121, bufor)) != RezultatFunkcji.Sukces)
+            else if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.RejestrKontroliPilotow, bufor)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
 
             return RezultatFunkcji.Sukces;
@@ -796,7 +796,7 @@ namespace KonfiguratorKalendarza.Models
             // The seed is stored on the controller first, and only then is the adapter switched
             // over. If the controller write fails, the adapter keeps talking without encryption,
             // so both sides stay in step.
-            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, 0x17, seed)) != RezultatFunkcji.Sukces)
+            if ((odpowiedz = FunkcjeUrzadzenia.Zapisz(myDevice, Urzadzenie.KlasaByte, this.IdByte, (int)RejestryKontroleraKalendarz.SzyfrowanieSeed_1, seed)) != RezultatFunkcji.Sukces)
                 return odpowiedz;
             else
                 return UstawieniaPuszki.WlaczSzyfrowanieTransmisji(myDevice, seed);

@@ -549,9 +549,8 @@ namespace KonfiguratorKalendarza
             ZakrycieUstawienBorder.Visibility = Visibility.Visible;
 
             // Each search gets three random bytes as its transmission ID.
-            Random rand = new Random();
             byte[] idTransmisji = new byte[3];
-            rand.NextBytes(idTransmisji);
+            new Random().NextBytes(idTransmisji);
 
             szukanieWToku = true;
             poszukiwacz.IdTransmisji = idTransmisji;
